@@ -1,0 +1,67 @@
+using System;
+using System.Web;
+
+namespace WebService
+{
+    /// <summary>
+    /// Same as Profile but with typed Education and Experience arrays and a mutual count.
+    /// </summary>
+    public class ProfileDisplay
+    {
+
+        public int DataId { get; set; }
+        public Int64 UserId { get; set; }
+        public string UserName { get; set; }
+        public string EmailId { get; set; }
+        /// <summary>
+        /// Password and OTP are sent out whenever they are filled, so callers must clear them
+        /// before returning this object.
+        /// </summary>
+        public string Password { get; set; }
+        public string BirthDate { get; set; }
+        public string Gender { get; set; }
+        public string UserType { get; set; }
+        public string AcTokenId { get; set; }
+        public string RegisteredBy { get; set; }
+        public string ReferralCode { get; set; }
+        public Int64 ReferralUserId { get; set; }
+        public Int32 IsCredited { get; set; }
+        public decimal CreditAmount { get; set; }
+        public decimal WalletAmount { get; set; }
+        public string MobileNo { get; set; }
+        public string OTP { get; set; }
+        public Int32 IsOTPVerified { get; set; }
+        public Int32 IsEmailVerified { get; set; }
+        public string ProfilePic { get; set; }
+        public string Address { get; set; }
+        public string Country { get; set; }
+        public string State { get; set; }
+        public string City { get; set; }
+        public string PANNoName { get; set; }
+        public string PANNoStateName { get; set; }
+        public string PANNo { get; set; }
+        public string PANCardImage { get; set; }
+        public Int32 IsKYCVerified { get; set; }
+        public Int32 IsActive { get; set; }
+        public string CreatedOn { get; set; }
+        public string EndDate { get; set; }
+        public Int32 OnlineStatus { get; set; }
+        public Int32 MusicSettings { get; set; }
+        public Int32 MicrophoneSettings { get; set; }
+        public Int32 FriendsRights { get; set; }
+        public Int32 PairsRights { get; set; }
+        public Int32 StasticsRights { get; set; }
+        public Int32 FriendsCount { get; set; }
+        public Int32 PairsCount { get; set; }
+        /// <summary>
+        /// Count of shared friends; nothing here keeps it consistent with FriendsCount.
+        /// </summary>
+        public Int32 MutualCount { get; set; }
+        public Education[] Education { get; set; }
+        public Experience[] Experience { get; set; }
+        public object Statistics { get; set; }
+        public string Message { get; set; }
+        public Int32 FriendFlag { get; set; }
+        public Int32 RequestStatus { get; set; }
+    }
+}
