@@ -1,5 +1,4 @@
-using Apomind.BusinessAccess;
-using Apomind.BusinessEntity;
+using Zenritix.BusinessAccess;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
@@ -12,7 +11,7 @@ using System.Web.Script.Serialization;
 using System.Web.Services;
 using System.Web.UI;
 using System.Web.UI.WebControls;
-using Apomind.Shared;
+using Zenritix.Shared;
 
 namespace WebService
 {

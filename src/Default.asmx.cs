@@ -13,6 +13,7 @@ using System.Web.Hosting;
 using System.Web.Security;
 using System.Net.Mime;
 using WebService.DBAccess;
+using WebService;
 using System.Transactions;
 using System.Configuration;
 using System.Xml.Serialization;

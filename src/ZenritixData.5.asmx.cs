@@ -409,11 +409,6 @@ namespace WebService
             }
         }
 
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
-        }
-
         #endregion
 
         #region [ Online Status]

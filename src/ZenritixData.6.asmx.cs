@@ -32,7 +32,7 @@ namespace WebService
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 DBHelper objDBHelper = new DBHelper();
-                if (strAuthKey == "YOUR_AUTH_KEY")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -124,7 +124,7 @@ namespace WebService
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 DBHelper objDBHelper = new DBHelper();
-                if (strAuthKey == "YOUR_AUTH_KEY")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -215,7 +215,7 @@ namespace WebService
             {
                 string strAuthKey=GeneralClass.Decrypt(AuthKey);
                 DBHelper objDBHelper = new DBHelper();
-                if (strAuthKey == "YOUR_AUTH_KEY")
+                if (strAuthKey == "Zenritix")
                 {
                     string defpic = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
@@ -401,7 +401,7 @@ namespace WebService
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 DBHelper objDBHelper = new DBHelper();
-                if (strAuthKey == "YOUR_AUTH_KEY")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -487,7 +487,7 @@ namespace WebService
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 DBHelper objDBHelper = new DBHelper();
-                if (strAuthKey == "YOUR_AUTH_KEY")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();

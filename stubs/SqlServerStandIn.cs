@@ -1,0 +1,144 @@
+// Stand-in for SQL Server, which can't be had here: an ADO.NET provider that hands the service's
+// T-SQL to MariaDB through MySqlConnector. `Exec [dbo].[proc] @A = 1, @B = 'x'` becomes a CALL of the
+// MariaDB procedure of that name, with every declared parameter in order (matched by name without
+// regard to case, NULL where not sent) and the values passed as command parameters; any other
+// statement goes through as it is.
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.Common;
+using System.Globalization;
+using System.Text;
+using System.Text.RegularExpressions;
+using MySqlConnector;
+
+namespace SqlServerStandIn
+{
+    public sealed class StandInFactory : DbProviderFactory
+    {
+        public static readonly StandInFactory Instance = new StandInFactory();
+
+        public override DbConnection CreateConnection()
+        {
+            return new MySqlConnection();
+        }
+
+        public override DbCommand CreateCommand()
+        {
+            return new StandInCommand();
+        }
+
+        public override DbDataAdapter CreateDataAdapter()
+        {
+            return new StandInDataAdapter();
+        }
+    }
+
+    public sealed class StandInDataAdapter : DbDataAdapter
+    {
+    }
+
+    public sealed class StandInCommand : DbCommand
+    {
+        private static readonly Regex Exec = new Regex(@"^\s*exec\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
+        private static readonly Regex Argument = new Regex(@"\G[\s,]*@(\w+)\s*=\s*(?:'((?:[^']|'')*)'|([-+]?[0-9.]+))", RegexOptions.Singleline);
+
+        private readonly MySqlCommand inner = new MySqlCommand();
+
+        public override string CommandText { get; set; }
+        public override int CommandTimeout { get { return inner.CommandTimeout; } set { inner.CommandTimeout = value; } }
+        public override CommandType CommandType { get; set; }
+        public override bool DesignTimeVisible { get; set; }
+        public override UpdateRowSource UpdatedRowSource { get; set; }
+        protected override DbConnection DbConnection { get { return inner.Connection; } set { inner.Connection = (MySqlConnection)value; } }
+        protected override DbParameterCollection DbParameterCollection { get { return inner.Parameters; } }
+        protected override DbTransaction DbTransaction { get { return inner.Transaction; } set { inner.Transaction = (MySqlTransaction)value; } }
+
+        public override void Cancel()
+        {
+            inner.Cancel();
+        }
+
+        public override void Prepare()
+        {
+        }
+
+        protected override DbParameter CreateDbParameter()
+        {
+            return inner.CreateParameter();
+        }
+
+        protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
+        {
+            Translate();
+            return inner.ExecuteReader(behavior);
+        }
+
+        public override int ExecuteNonQuery()
+        {
+            Translate();
+            return inner.ExecuteNonQuery();
+        }
+
+        public override object ExecuteScalar()
+        {
+            Translate();
+            return inner.ExecuteScalar();
+        }
+
+        private void Translate()
+        {
+            inner.Parameters.Clear();
+            Match exec = Exec.Match(CommandText);
+            if (!exec.Success)
+            {
+                inner.CommandText = CommandText;
+                return;
+            }
+
+            Dictionary<string, object> sent = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            string rest = exec.Groups[2].Value;
+            int at = 0;
+            for (Match m = Argument.Match(rest); m.Success; m = Argument.Match(rest, at))
+            {
+                sent[m.Groups[1].Value] = m.Groups[2].Success ? (object)m.Groups[2].Value.Replace("''", "'") : Number(m.Groups[3].Value);
+                at = m.Index + m.Length;
+            }
+            if (rest.Substring(at).Trim().Length > 0)
+                throw new ArgumentException("Exec arguments not understood: " + rest.Substring(at));
+
+            StringBuilder call = new StringBuilder("CALL `").Append(exec.Groups[1].Value).Append("`(");
+            List<string> declared = DeclaredParameters(exec.Groups[1].Value);
+            for (int i = 0; i < declared.Count; i++)
+            {
+                object value;
+                call.Append(i == 0 ? "@p" : ", @p").Append(i);
+                inner.Parameters.AddWithValue("@p" + i, sent.TryGetValue(declared[i], out value) ? value : DBNull.Value);
+            }
+            inner.CommandText = call.Append(')').ToString();
+            inner.Prepare();
+        }
+
+        private static object Number(string text)
+        {
+            if (text.IndexOf('.') >= 0)
+                return decimal.Parse(text, CultureInfo.InvariantCulture);
+            return long.Parse(text, CultureInfo.InvariantCulture);
+        }
+
+        private List<string> DeclaredParameters(string procedure)
+        {
+            List<string> names = new List<string>();
+            using (MySqlCommand query = new MySqlCommand("SELECT PARAMETER_NAME FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() AND SPECIFIC_NAME = @name AND ROUTINE_TYPE = 'PROCEDURE' ORDER BY ORDINAL_POSITION", inner.Connection, inner.Transaction))
+            {
+                query.Parameters.AddWithValue("@name", procedure);
+                using (MySqlDataReader reader = query.ExecuteReader())
+                {
+                    while (reader.Read())
+                        names.Add(reader.GetString(0));
+                }
+            }
+            return names;
+        }
+    }
+}
