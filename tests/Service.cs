@@ -55,6 +55,17 @@ public static class Service
         return run(command);
     }
 
+    /// <summary>Signs a new user up through InsertUser and answers the user object.</summary>
+    public static JsonElement NewUser(string? name = null, string password = "secret")
+    {
+        name ??= Unique("user");
+        return Data(Call("InsertUser", ("UserName", name), ("EmailId", name + "@mail.example"), ("Password", password),
+            ("AcTokenId", "token"), ("BirthDate", "2001-02-03"), ("Gender", 1), ("UserType", 1), ("ReferralCode", ""),
+            ("RegisteredBy", 1), ("SocialMediaID", ""), ("ProfilePic", "")));
+    }
+
+    public static long Id(JsonElement user) => user.GetProperty("UserId").GetInt64();
+
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..10];
 
     /// <summary>The answer's object, after checking that the answer is no error.</summary>
