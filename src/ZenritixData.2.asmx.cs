@@ -680,7 +680,7 @@ namespace WebService
                 }
 
                 FileStream fs = new FileStream(filePath,
-                    FileMode.OpenOrCreate, 
+                    FileMode.Create, 
                     FileAccess.ReadWrite, FileShare.ReadWrite);
 
                 BinaryWriter binWriter = new BinaryWriter(fs);

@@ -69,10 +69,19 @@ public static class Service
     public static string Unique(string prefix) => prefix + Guid.NewGuid().ToString("N")[..10];
 
     /// <summary>The answer's object, after checking that the answer is no error.</summary>
-    public static JsonElement Data(JsonElement answer)
+    public static JsonElement Data(JsonElement answer, string key = "DataConfirm_DataObject")
     {
         Assert.False(answer.GetProperty("IsError").GetBoolean(), answer.ToString());
-        return answer.GetProperty("DataConfirm_DataObject");
+        return answer.GetProperty(key);
+    }
+
+    /// <summary>The bytes of a file that the service wrote under its web root, src/.</summary>
+    public static byte[] WebRootFile(string path)
+    {
+        var folder = new DirectoryInfo(AppContext.BaseDirectory);
+        while (!File.Exists(Path.Combine(folder.FullName, "src", "Web.config")))
+            folder = folder.Parent!;
+        return File.ReadAllBytes(Path.Combine(folder.FullName, "src", path));
     }
 
     public static void AssertError(JsonElement answer, int number, string error)
