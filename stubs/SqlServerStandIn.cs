@@ -2,7 +2,8 @@
 // T-SQL to MariaDB through MySqlConnector. `Exec [dbo].[proc] @A = 1, @B = 'x'` becomes a CALL of the
 // MariaDB procedure of that name, with every declared parameter in order (matched by name without
 // regard to case, NULL where not sent) and the values passed as command parameters; any other
-// statement goes through as it is.
+// statement goes through as it is. Inside @SearchBy texts, GETDATE(), DATEPART(Year, x), DATEADD(Year, n, d)
+// and 'text'+NCHAR(n)+'text' are turned into what MariaDB means by them.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -42,6 +43,11 @@ namespace SqlServerStandIn
     {
         private static readonly Regex Exec = new Regex(@"^\s*exec\s+(?:\[?dbo\]?\.)?\[?(\w+)\]?(.*)$", RegexOptions.IgnoreCase | RegexOptions.Singleline);
         private static readonly Regex Argument = new Regex(@"\G[\s,]*@(\w+)\s*=\s*(?:'((?:[^']|'')*)'|([-+]?[0-9.]+))", RegexOptions.Singleline);
+        private const string Literal = @"'(?:[^']|'')*'";
+        private const string ChainLink = @"\s*\+\s*(?:NCHAR\(\d+\)|" + Literal + ")";
+        private static readonly Regex NCharChain = new Regex(Literal + "(?:" + ChainLink + @")*\s*\+\s*NCHAR\(\d+\)(?:" + ChainLink + ")*", RegexOptions.IgnoreCase);
+        private static readonly Regex ChainPart = new Regex(@"NCHAR\((\d+)\)|'((?:[^']|'')*)'", RegexOptions.IgnoreCase);
+        private static readonly Regex DateFunction = new Regex(@"\G(?<![\w.])(GETDATE|DATEPART|DATEADD)\s*\(", RegexOptions.IgnoreCase);
 
         private readonly MySqlCommand inner = new MySqlCommand();
 
@@ -101,7 +107,8 @@ namespace SqlServerStandIn
             int at = 0;
             for (Match m = Argument.Match(rest); m.Success; m = Argument.Match(rest, at))
             {
-                sent[m.Groups[1].Value] = m.Groups[2].Success ? (object)m.Groups[2].Value.Replace("''", "'") : Number(m.Groups[3].Value);
+                object value = m.Groups[2].Success ? (object)m.Groups[2].Value.Replace("''", "'") : Number(m.Groups[3].Value);
+                sent[m.Groups[1].Value] = m.Groups[1].Value.Equals("SearchBy", StringComparison.OrdinalIgnoreCase) ? SearchBy((string)value) : value;
                 at = m.Index + m.Length;
             }
             if (rest.Substring(at).Trim().Length > 0)
@@ -117,6 +124,87 @@ namespace SqlServerStandIn
             }
             inner.CommandText = call.Append(')').ToString();
             inner.Prepare();
+        }
+
+        // A T-SQL WHERE fragment in MariaDB's terms: each 'a'+NCHAR(n)+'b' chain becomes the one literal it
+        // spells, and the date functions become YEAR, DATE_ADD and NOW.
+        private static string SearchBy(string text)
+        {
+            text = NCharChain.Replace(text, chain =>
+            {
+                StringBuilder value = new StringBuilder();
+                foreach (Match part in ChainPart.Matches(chain.Value))
+                    value.Append(part.Groups[1].Success ? ((char)int.Parse(part.Groups[1].Value)).ToString() : part.Groups[2].Value.Replace("''", "'"));
+                return "'" + value.Replace("'", "''") + "'";
+            });
+            return DateFunctions(text);
+        }
+
+        private static string DateFunctions(string text)
+        {
+            StringBuilder result = new StringBuilder();
+            int i = 0;
+            while (i < text.Length)
+            {
+                Match function = DateFunction.Match(text, i);
+                if (text[i] == '\'')
+                {
+                    int end = text.IndexOf('\'', i + 1);
+                    while (end >= 0 && end + 1 < text.Length && text[end + 1] == '\'')
+                        end = text.IndexOf('\'', end + 2);
+                    end = end < 0 ? text.Length : end + 1;
+                    result.Append(text, i, end - i);
+                    i = end;
+                }
+                else if (function.Success)
+                {
+                    List<string> args = new List<string>();
+                    i = Arguments(text, function.Index + function.Length, args);
+                    string name = function.Groups[1].Value.ToUpperInvariant();
+                    bool year = args.Count > 1 && args[0].Trim().Equals("Year", StringComparison.OrdinalIgnoreCase);
+                    if (name == "GETDATE")
+                        result.Append("NOW()");
+                    else if (name == "DATEPART" && year)
+                        result.Append("YEAR(").Append(DateFunctions(args[1])).Append(')');
+                    else if (name == "DATEADD" && year && args.Count == 3)
+                        result.Append("DATE_ADD(").Append(DateFunctions(args[2])).Append(", INTERVAL (").Append(DateFunctions(args[1])).Append(") YEAR)");
+                    else
+                        result.Append(text, function.Index, i - function.Index);
+                }
+                else
+                    result.Append(text[i++]);
+            }
+            return result.ToString();
+        }
+
+        // Splits the arguments of a call at the commas outside parentheses and quotes; answers the
+        // position after the closing parenthesis.
+        private static int Arguments(string text, int start, List<string> args)
+        {
+            int depth = 0, from = start;
+            bool quoted = false;
+            for (int i = start; i < text.Length; i++)
+            {
+                char c = text[i];
+                if (c == '\'')
+                    quoted = !quoted;
+                else if (quoted)
+                    continue;
+                else if (c == '(')
+                    depth++;
+                else if (c == ',' && depth == 0)
+                {
+                    args.Add(text.Substring(from, i - from));
+                    from = i + 1;
+                }
+                else if (c == ')' && depth-- == 0)
+                {
+                    if (i > from || args.Count > 0)
+                        args.Add(text.Substring(from, i - from));
+                    return i + 1;
+                }
+            }
+            throw new ArgumentException("Unclosed call in: " + text);
         }
 
         private static object Number(string text)
