@@ -210,7 +210,7 @@ CREATE OR REPLACE PROCEDURE uspUserPair(IN OpType VARCHAR(50), IN UserId1 BIGINT
 BEGIN
     DECLARE NewPairId INT;
     IF OpType = 'IsExists' THEN
-        SELECT p.UserPairId FROM tblUserPair p
+        SELECT 1 AS IsExists FROM tblUserPair p
         WHERE EXISTS (SELECT 1 FROM tblUser_Pair_User a WHERE a.UserPairId = p.UserPairId AND a.UserId = UserId1)
           AND EXISTS (SELECT 1 FROM tblUser_Pair_User b WHERE b.UserPairId = p.UserPairId AND b.UserId = UserId2);
     ELSEIF OpType = 'I' THEN
