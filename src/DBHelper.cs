@@ -16,53 +16,40 @@ namespace WebService.DBAccess
 
         public DataTable FillTable(string sql)
         {
-            DbProviderFactory factory = DbProviderFactories.GetFactory(ProviderName);
-            using (DbConnection connection = CreateConnection(factory))
-            using (DbCommand command = CreateCommand(factory, connection, sql))
-            using (DbDataAdapter adapter = factory.CreateDataAdapter())
+            return Execute(sql, (factory, command) =>
             {
-                DataTable table = new DataTable();
-                adapter.SelectCommand = command;
-                adapter.Fill(table);
-                return table;
-            }
+                using (DbDataAdapter adapter = factory.CreateDataAdapter())
+                {
+                    DataTable table = new DataTable();
+                    adapter.SelectCommand = command;
+                    adapter.Fill(table);
+                    return table;
+                }
+            });
         }
 
         public int ExecuteNonQuery(string sql)
         {
-            DbProviderFactory factory = DbProviderFactories.GetFactory(ProviderName);
-            using (DbConnection connection = CreateConnection(factory))
-            using (DbCommand command = CreateCommand(factory, connection, sql))
-            {
-                connection.Open();
-                return command.ExecuteNonQuery();
-            }
+            return Execute(sql, (factory, command) => command.ExecuteNonQuery());
         }
 
         public object ExecuteScalar(string sql)
         {
+            return Execute(sql, (factory, command) => command.ExecuteScalar());
+        }
+
+        private T Execute<T>(string sql, Func<DbProviderFactory, DbCommand, T> run)
+        {
             DbProviderFactory factory = DbProviderFactories.GetFactory(ProviderName);
-            using (DbConnection connection = CreateConnection(factory))
-            using (DbCommand command = CreateCommand(factory, connection, sql))
+            using (DbConnection connection = factory.CreateConnection())
+            using (DbCommand command = factory.CreateCommand())
             {
+                connection.ConnectionString = ConnectionString;
+                command.Connection = connection;
+                command.CommandText = sql;
                 connection.Open();
-                return command.ExecuteScalar();
+                return run(factory, command);
             }
-        }
-
-        private DbConnection CreateConnection(DbProviderFactory factory)
-        {
-            DbConnection connection = factory.CreateConnection();
-            connection.ConnectionString = ConnectionString;
-            return connection;
-        }
-
-        private static DbCommand CreateCommand(DbProviderFactory factory, DbConnection connection, string sql)
-        {
-            DbCommand command = factory.CreateCommand();
-            command.Connection = connection;
-            command.CommandText = sql;
-            return command;
         }
     }
 }

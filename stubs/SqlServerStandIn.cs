@@ -123,6 +123,8 @@ namespace SqlServerStandIn
                 inner.Parameters.AddWithValue("@p" + i, sent.TryGetValue(declared[i], out value) ? value : DBNull.Value);
             }
             inner.CommandText = call.Append(')').ToString();
+            // Prepared on the server, so the values arrive as sent: MySqlConnector's text protocol would
+            // double each backslash, which MariaDB keeps under NO_BACKSLASH_ESCAPES.
             inner.Prepare();
         }
 
