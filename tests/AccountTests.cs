@@ -1,3 +1,4 @@
+using System.Text.Json;
 using Xunit;
 using static BackendTests.Service;
 
@@ -5,6 +6,8 @@ namespace BackendTests;
 
 public class AccountTests
 {
+    private static JsonElement SignIn(string name) => Data(Call("GetUser", ("EmailId", name + "@mail.example"), ("Password", "secret")));
+
     [Fact]
     public void InsertUserSignsUpWithTheEncryptedPassword()
     {
@@ -111,7 +114,7 @@ public class AccountTests
 
         Assert.Equal(1, settings.GetProperty("MusicSettings").GetInt32());
         Assert.Equal(2, settings.GetProperty("MicrophoneSettings").GetInt32());
-        var user = Data(Call("GetUser", ("EmailId", name + "@mail.example"), ("Password", "secret")));
+        var user = SignIn(name);
         Assert.Equal(1, user.GetProperty("MusicSettings").GetInt32());
         Assert.Equal(2, user.GetProperty("MicrophoneSettings").GetInt32());
     }
@@ -126,7 +129,7 @@ public class AccountTests
             ("PairListSettings", 2), ("StatasticsSettings", 3))).EnumerateArray());
 
         Assert.Equal(3, rights.GetProperty("StasticsRights").GetInt32());
-        var user = Data(Call("GetUser", ("EmailId", name + "@mail.example"), ("Password", "secret")));
+        var user = SignIn(name);
         Assert.Equal(1, user.GetProperty("FriendsRights").GetInt32());
         Assert.Equal(2, user.GetProperty("PairsRights").GetInt32());
         Assert.Equal(3, user.GetProperty("StasticsRights").GetInt32());
@@ -140,7 +143,7 @@ public class AccountTests
 
         Assert.Equal(1, Data(Call("UpdateOnlineStatus", ("UserId", id), ("OnlineStatus", 1))).GetProperty("OnlineStatus").GetInt32());
 
-        var user = Data(Call("GetUser", ("EmailId", name + "@mail.example"), ("Password", "secret")));
+        var user = SignIn(name);
         Assert.Equal(1, user.GetProperty("OnlineStatus").GetInt32());
     }
 
