@@ -364,7 +364,7 @@ namespace WebService
 
                                 objuser.UserName = Convert.ToString(dt.Rows[i]["UserName"]);
                                 objuser.EmailId = Convert.ToString(dt.Rows[i]["EmailId"]);
-                                objuser.Password = GlobalFunctions.Decrypt(dt.Rows[0]["Password"].ToString());
+                                objuser.Password = GlobalFunctions.Decrypt(dt.Rows[i]["Password"].ToString());
                                 objuser.BirthDate = Convert.ToString(dt.Rows[i]["BirthDate"]);
                                 objuser.Gender = Convert.ToString(dt.Rows[i]["Gender"]);
                                 objuser.UserType = Convert.ToString(dt.Rows[i]["UserType"]);

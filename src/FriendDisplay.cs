@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Script.Serialization;
 
 namespace WebService
 {
@@ -18,8 +19,9 @@ namespace WebService
         public string UserName { get; set; }
         public string EmailId { get; set; }
         /// <summary>
-        /// Secret and identity fields here reach the client if left filled; blank them for display.
+        /// Password and OTP never reach the client (ScriptIgnore); the other identity fields do.
         /// </summary>
+        [ScriptIgnore]
         public string Password { get; set; }
         public string BirthDate { get; set; }
         public string Gender { get; set; }
@@ -32,6 +34,7 @@ namespace WebService
         public decimal CreditAmount { get; set; }
         public decimal WalletAmount { get; set; }
         public string MobileNo { get; set; }
+        [ScriptIgnore]
         public string OTP { get; set; }
         public Int32 IsOTPVerified { get; set; }
         public Int32 IsEmailVerified { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Script.Serialization;
 
 namespace WebService
 {
@@ -12,6 +13,7 @@ namespace WebService
         public int UserId { get; set; }
         public string UserName { get; set; }
         public string EmailId { get; set; }
+        [ScriptIgnore]
         public string Password { get; set; }
         public string BirthDate { get; set; }
         public string Gender { get; set; }
@@ -24,6 +26,7 @@ namespace WebService
         public decimal WalletAmount { get; set; }
         public decimal CreditAmount { get; set; }
         public string MobileNo { get; set; }
+        [ScriptIgnore]
         public string OTP { get; set; }
         public int IsOTPVerified { get; set; }
         public int IsEmailVerified { get; set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Web;
+using System.Web.Script.Serialization;
 
 namespace WebService
 {
@@ -14,9 +15,9 @@ namespace WebService
         public string UserName { get; set; }
         public string EmailId { get; set; }
         /// <summary>
-        /// Password and OTP are sent out whenever they are filled, so callers must clear them
-        /// before returning this object.
+        /// Password and OTP are never sent out (ScriptIgnore), whatever they are filled with.
         /// </summary>
+        [ScriptIgnore]
         public string Password { get; set; }
         public string BirthDate { get; set; }
         public string Gender { get; set; }
@@ -29,6 +30,7 @@ namespace WebService
         public decimal CreditAmount { get; set; }
         public decimal WalletAmount { get; set; }
         public string MobileNo { get; set; }
+        [ScriptIgnore]
         public string OTP { get; set; }
         public Int32 IsOTPVerified { get; set; }
         public Int32 IsEmailVerified { get; set; }

@@ -1,11 +1,12 @@
 using System;
 using System.Web;
+using System.Web.Script.Serialization;
 
 namespace WebService
 {
     /// <summary>
-    /// Full account record returned by the service, including secrets and identity fields, so
-    /// anything put here leaves the server unless it is cleared first.
+    /// Full account record returned by the service, identity fields included; the password never
+    /// leaves the server (ScriptIgnore), anything else put here does unless it is cleared first.
     /// </summary>
     public class User
     {
@@ -13,6 +14,7 @@ namespace WebService
         public int UserId { get; set; }
         public string UserName { get; set; }
         public string EmailId { get; set; }
+        [ScriptIgnore]
         public string Password { get; set; }
         /// <summary>
         /// Dates are kept as strings, so their format is whatever the producer wrote; nothing here
@@ -119,6 +121,7 @@ namespace WebService
         
         public string UserName { get; set; }
         public string EmailId { get; set; }
+        [ScriptIgnore]
         public string Password { get; set; }
         public string BirthDate { get; set; }
         public string Gender { get; set; }
@@ -131,6 +134,7 @@ namespace WebService
         public decimal CreditAmount { get; set; }
         public decimal WalletAmount { get; set; }
         public string MobileNo { get; set; }
+        [ScriptIgnore]
         public string OTP { get; set; }
         public Int32 IsOTPVerified { get; set; }
         public Int32 IsEmailVerified { get; set; }

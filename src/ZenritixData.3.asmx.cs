@@ -315,7 +315,7 @@ namespace WebService
                             objStateLst.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
                             objStateLst.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
                             objStateLst.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
-                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[0]["Password"].ToString());
+                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
                             objStateLst.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
                             objStateLst.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
                             objStateLst.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);
@@ -327,7 +327,7 @@ namespace WebService
                             objStateLst.WalletAmount = Convert.ToDecimal(Result.Rows[Cnt]["WalletAmount"]);
                             objStateLst.CreditAmount = Convert.ToDecimal(Result.Rows[Cnt]["CreditAmount"]);
                             objStateLst.MobileNo = Convert.ToString(Result.Rows[Cnt]["MobileNo"]);
-                            objStateLst.OTP = Convert.ToString(Result.Rows[Cnt]["OTP"]);
+                            objStateLst.OTP = string.Empty;
                             objStateLst.IsOTPVerified = Convert.ToInt32(Result.Rows[Cnt]["IsOTPVerified"]);
                             objStateLst.IsEmailVerified = Convert.ToInt32(Result.Rows[Cnt]["IsEmailVerified"]);
                             objStateLst.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["ProfilePic"])) ?
@@ -484,7 +484,7 @@ namespace WebService
                             objStateLst.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
                             objStateLst.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
                             objStateLst.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
-                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[0]["Password"].ToString());
+                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
                             objStateLst.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
                             objStateLst.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
                             objStateLst.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);

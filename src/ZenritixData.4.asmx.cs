@@ -38,7 +38,7 @@ namespace WebService
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);
                             objUser.EmailId = Convert.ToString(dtResultUser.Rows[x]["EmailId"]);
-                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[0]["Password"].ToString());
+                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[x]["Password"].ToString());
                             objUser.BirthDate = Convert.ToString(dtResultUser.Rows[x]["BirthDate"]);
                             objUser.Gender = Convert.ToString(dtResultUser.Rows[x]["Gender"]);
                             objUser.UserType = Convert.ToString(dtResultUser.Rows[x]["UserType"]);
@@ -191,7 +191,7 @@ namespace WebService
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);
                             objUser.EmailId = Convert.ToString(dtResultUser.Rows[x]["EmailId"]);
-                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[0]["Password"].ToString());
+                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[x]["Password"].ToString());
                             objUser.BirthDate = Convert.ToString(dtResultUser.Rows[x]["BirthDate"]);
                             objUser.Gender = Convert.ToString(dtResultUser.Rows[x]["Gender"]);
                             objUser.UserType = Convert.ToString(dtResultUser.Rows[x]["UserType"]);
@@ -344,7 +344,7 @@ namespace WebService
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);
                             objUser.EmailId = Convert.ToString(dtResultUser.Rows[x]["EmailId"]);
-                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[0]["Password"].ToString());
+                            objUser.Password = GlobalFunctions.Decrypt(dtResultUser.Rows[x]["Password"].ToString());
                             objUser.BirthDate = Convert.ToString(dtResultUser.Rows[x]["BirthDate"]);
                             objUser.Gender = Convert.ToString(dtResultUser.Rows[x]["Gender"]);
                             objUser.UserType = Convert.ToString(dtResultUser.Rows[x]["UserType"]);

@@ -53,7 +53,7 @@ namespace WebService
                             ObjUser.UserId = Convert.ToInt32(DTResults.Rows[i]["UserId"]);
                             ObjUser.UserName = Convert.ToString(DTResults.Rows[i]["UserName"]);
                             ObjUser.EmailId = Convert.ToString(DTResults.Rows[i]["EmailId"]);
-                            ObjUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(DTResults.Rows[0]["Password"].ToString());
+                            ObjUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(DTResults.Rows[i]["Password"].ToString());
                             ObjUser.BirthDate = Convert.ToString(DTResults.Rows[i]["BirthDate"]);
                             ObjUser.Gender = Convert.ToString(DTResults.Rows[i]["Gender"]);
                             ObjUser.UserType = Convert.ToString(DTResults.Rows[i]["UserType"]);
@@ -249,7 +249,7 @@ namespace WebService
                             ObjUser.UserId = Convert.ToInt32(DTResults.Rows[i]["UserId"]);
                             ObjUser.UserName = Convert.ToString(DTResults.Rows[i]["UserName"]);
                             ObjUser.EmailId = Convert.ToString(DTResults.Rows[i]["EmailId"]);
-                            ObjUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(DTResults.Rows[0]["Password"].ToString());
+                            ObjUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(DTResults.Rows[i]["Password"].ToString());
                             ObjUser.BirthDate = Convert.ToString(DTResults.Rows[i]["BirthDate"]);
                             ObjUser.Gender = Convert.ToString(DTResults.Rows[i]["Gender"]);
                             ObjUser.UserType = Convert.ToString(DTResults.Rows[i]["UserType"]);

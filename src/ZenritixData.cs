@@ -249,7 +249,7 @@ namespace WebService
                             _objDB.ExecuteNonQuery("Update tblUser Set ProfilePic = '" + UserProfilePath + "' Where UserId = " + UserId.ToString());
                         }
                         else
-                            _objDB.ExecuteNonQuery("Update tblUser Set PancardImage = '' Where UserId = " + UserId.ToString());
+                            _objDB.ExecuteNonQuery("Update tblUser Set ProfilePic = '' Where UserId = " + UserId.ToString());
                     }
 
                     if (string.IsNullOrEmpty(ErrorString))

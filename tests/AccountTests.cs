@@ -16,7 +16,7 @@ public class AccountTests
         var user = NewUser(name, "pa'ss");
 
         Assert.Equal(name, user.GetProperty("UserName").GetString());
-        Assert.Equal("pa'ss", user.GetProperty("Password").GetString());
+        AssertLeftOut(user, "Password");
         Assert.Equal("2001-02-03", user.GetProperty("BirthDate").GetString());
         Assert.Equal("User SignUp Successfully", user.GetProperty("Message").GetString());
         Assert.NotEqual("pa'ss", Scalar("SELECT Password FROM tblUser WHERE UserId = @p0", Id(user)));
@@ -48,6 +48,7 @@ public class AccountTests
 
         Assert.Equal(id, Id(user));
         Assert.Equal("User SignIn Successfully", user.GetProperty("Message").GetString());
+        AssertLeftOut(user, "Password");
         Assert.Equal("College", Assert.Single(user.GetProperty("Education").EnumerateArray()).GetProperty("CollegeName").GetString());
         Assert.Equal("1", Assert.Single(user.GetProperty("Experience").EnumerateArray()).GetProperty("IsCurrent").GetString());
     }
@@ -72,6 +73,7 @@ public class AccountTests
         Assert.Matches("^[0-9]{6}$", user.GetProperty("OTP").GetString());
         Assert.Equal(user.GetProperty("OTP").GetString(), Scalar("SELECT OTP FROM tblUser WHERE UserId = @p0", id));
         Assert.Equal(0, user.GetProperty("IsOTPVerified").GetInt32());
+        AssertLeftOut(user, "Password");
     }
 
     [Fact]
@@ -86,6 +88,7 @@ public class AccountTests
 
         var user = Data(Call("VerifyOTP", ("UserId", id), ("OTP", otp)));
         Assert.Equal(1, user.GetProperty("IsOTPVerified").GetInt32());
+        AssertLeftOut(user, "Password");
     }
 
     [Fact]
@@ -114,6 +117,7 @@ public class AccountTests
 
         Assert.Equal(1, settings.GetProperty("MusicSettings").GetInt32());
         Assert.Equal(2, settings.GetProperty("MicrophoneSettings").GetInt32());
+        AssertLeftOut(settings, "Password");
         var user = SignIn(name);
         Assert.Equal(1, user.GetProperty("MusicSettings").GetInt32());
         Assert.Equal(2, user.GetProperty("MicrophoneSettings").GetInt32());
@@ -169,6 +173,7 @@ public class AccountTests
         var user = Data(Call("Individual_EntryFee", ("UserId", id), ("CashAmount", 12.5m)));
 
         Assert.Equal(37.5m, user.GetProperty("WalletAmount").GetDecimal());
+        AssertLeftOut(user, "Password");
         Assert.Equal(37.5m, Convert.ToDecimal(Scalar("SELECT WalletAmount FROM tblUser WHERE UserId = @p0", id)));
     }
 

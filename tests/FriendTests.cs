@@ -25,19 +25,23 @@ public class FriendTests
         var profile = Data(Send(sender, receiver));
         Assert.Equal(receiver, Id(profile));
         Assert.Equal(2, profile.GetProperty("RequestStatus").GetInt32());
+        AssertLeftOut(profile, "Password", "OTP");
 
         var waiting = Assert.Single(Data(Call("GetRequestedUser", ("UserId", receiver))).EnumerateArray());
         Assert.Equal(sender, Id(waiting));
+        AssertLeftOut(waiting, "Password", "OTP");
         Assert.Equal(JsonValueKind.Null, Call("GetRequestedUser", ("UserId", sender)).GetProperty("DataConfirm_DataObject").ValueKind);
         Assert.Equal(JsonValueKind.Null, Call("GetUserFriend", ("UserId", sender)).GetProperty("DataConfirm_DataObject").ValueKind);
 
         var accepted = Data(Call("AcceptUserFriendRequest", ("UserId", receiver), ("UserFriendId", sender), ("RequestStatus", 1)));
         Assert.Equal(1, accepted.GetProperty("RequestStatus").GetInt32());
+        AssertLeftOut(accepted, "Password", "OTP");
 
         Assert.Equal([receiver], Ids(Data(Call("GetUserFriend", ("UserId", sender)))));
         var friend = Assert.Single(Data(Call("GetUserFriend", ("UserId", receiver))).EnumerateArray());
         Assert.Equal(sender, Id(friend));
         Assert.Equal(1, friend.GetProperty("FriendsCount").GetInt32());
+        AssertLeftOut(friend, "Password", "OTP");
     }
 
     [Fact]
@@ -66,6 +70,7 @@ public class FriendTests
         Assert.Equal(friend, former.GetProperty("UserFriendId").GetInt64());
         Assert.Equal(user, former.GetProperty("UserId").GetInt64());
         Assert.Equal(name, former.GetProperty("UserName").GetString());
+        AssertLeftOut(former, "Password", "OTP");
         Assert.Equal(JsonValueKind.Null, Call("GetUserFriend", ("UserId", user)).GetProperty("DataConfirm_DataObject").ValueKind);
     }
 
@@ -105,6 +110,7 @@ public class FriendTests
         Assert.Equal(found, Id(match));
         Assert.Equal(stem + "é", match.GetProperty("UserName").GetString());
         Assert.Equal(2, match.GetProperty("RequestStatus").GetInt32());
+        AssertLeftOut(match, "Password", "OTP");
         Assert.Equal(JsonValueKind.Null, Call("SearchFriend", ("UserId", found), ("SearchText", stem)).GetProperty("DataConfirm_DataObject").ValueKind);
     }
 
@@ -113,9 +119,15 @@ public class FriendTests
     {
         long caller = Id(NewUser());
         NewUser();
+        Sql("UPDATE tblUser SET OTP = '135790' WHERE IFNULL(OTP, '') = ''");
 
         for (int i = 0; i < 5; i++)
-            Assert.NotEqual(caller, Id(Data(Call("GetRandomUser", ("UserId", caller)))));
+        {
+            var user = Data(Call("GetRandomUser", ("UserId", caller)));
+            Assert.NotEqual(caller, Id(user));
+            AssertLeftOut(user, "Password");
+            Assert.Equal("", user.GetProperty("OTP").GetString());
+        }
     }
 
     [Fact]
@@ -130,6 +142,7 @@ public class FriendTests
         var profile = Data(Call("GetProfile", ("UserId", viewer), ("UserFriendId", viewed)));
         Assert.Equal(viewed, Id(profile));
         Assert.Equal(1, profile.GetProperty("MutualCount").GetInt32());
+        AssertLeftOut(profile, "Password", "OTP");
         Assert.Equal(0, profile.GetProperty("FriendFlag").GetInt32());
         Assert.Equal(0, profile.GetProperty("RequestStatus").GetInt32());
 

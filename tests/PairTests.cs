@@ -9,8 +9,13 @@ public class PairTests
     private static JsonElement Request(long creator, long invited, string name) =>
         CallApomind("SendPairRequest", ("UserId1", creator), ("UserId2", invited), ("PairName", name));
 
-    private static long[] Members(JsonElement pair) =>
-        pair.GetProperty("pairUser").EnumerateArray().Select(Id).Order().ToArray();
+    private static long[] Members(JsonElement pair)
+    {
+        var members = pair.GetProperty("pairUser").EnumerateArray().ToArray();
+        foreach (var member in members)
+            AssertLeftOut(member, "Password", "OTP");
+        return members.Select(Id).Order().ToArray();
+    }
 
     [Fact]
     public void APairIsRequestedSeenByTheInvitedAndAccepted()
@@ -64,6 +69,6 @@ public class PairTests
         var found = Assert.Single(Data(Call("SearchPairList", ("UserId", 0), ("Search", stem))).EnumerateArray());
 
         Assert.Equal(stem + " one", found.GetProperty("PairName").GetString());
-        Assert.Equal(2, found.GetProperty("pairUser").GetArrayLength());
+        Assert.Equal(2, Members(found).Length);
     }
 }

@@ -19,6 +19,28 @@ public class ProfileContentTests
         Assert.Equal(Picture(300), WebRootFile($"UserProfilePics/{id}.png"));
         Assert.EndsWith($"/UserProfilePics/{id}.png", user.GetProperty("ProfilePic").GetString());
         Assert.Equal(user.GetProperty("ProfilePic").GetString(), Scalar("SELECT ProfilePic FROM tblUser WHERE UserId = @p0", id));
+        AssertLeftOut(user, "Password");
+    }
+
+    [Fact]
+    public void UserProfilePicUpdateThatCannotWriteThePictureClearsOnlyThePicture()
+    {
+        long id = Id(NewUser());
+        Sql("UPDATE tblUser SET ProfilePic = 'old.png', PancardImage = 'pan.png' WHERE UserId = @p0", id);
+        string blocker = WebRootPath($"UserProfilePics/{id}.png");
+        Directory.CreateDirectory(blocker);
+        try
+        {
+            var answer = Call("UserProfilePicUpdate", ("UserId", id), ("ProfilePic", Convert.ToBase64String(Picture(10))));
+            Assert.True(answer.GetProperty("IsError").GetBoolean(), answer.ToString());
+        }
+        finally
+        {
+            Directory.Delete(blocker);
+        }
+
+        Assert.Equal("", Scalar("SELECT ProfilePic FROM tblUser WHERE UserId = @p0", id));
+        Assert.Equal("pan.png", Scalar("SELECT PancardImage FROM tblUser WHERE UserId = @p0", id));
     }
 
     [Fact]
@@ -38,6 +60,7 @@ public class ProfileContentTests
         Assert.EndsWith($"/UserPANCardImages/{pan}.png", user.GetProperty("PANCardImage").GetString());
         Assert.Equal("1999-09-09", user.GetProperty("BirthDate").GetString());
         Assert.Equal(Picture(120), WebRootFile($"UserPANCardImages/{pan}.png"));
+        AssertLeftOut(user, "Password");
     }
 
     [Fact]
@@ -59,11 +82,17 @@ public class ProfileContentTests
         Assert.Equal(proofs.ToString(), Data(Call("GetProof", ("UserId", id))).ToString());
     }
 
-    private static string[] Colleges(JsonElement user) =>
-        user.GetProperty("Education").EnumerateArray().Select(e => e.GetProperty("CollegeName").GetString()!).ToArray();
+    private static string[] Colleges(JsonElement user)
+    {
+        AssertLeftOut(user, "Password");
+        return user.GetProperty("Education").EnumerateArray().Select(e => e.GetProperty("CollegeName").GetString()!).ToArray();
+    }
 
-    private static string[] Companies(JsonElement user) =>
-        user.GetProperty("Experience").EnumerateArray().Select(e => e.GetProperty("CompanyName").GetString()!).ToArray();
+    private static string[] Companies(JsonElement user)
+    {
+        AssertLeftOut(user, "Password");
+        return user.GetProperty("Experience").EnumerateArray().Select(e => e.GetProperty("CompanyName").GetString()!).ToArray();
+    }
 
     private static JsonElement AddEducation(long user, string college) =>
         Data(Call("AddEducation", ("UserId", user), ("CollegeName", college), ("Degree", "BSc"), ("StartYear", "2010"), ("EndYear", "2013")));

@@ -76,12 +76,22 @@ public static class Service
     }
 
     /// <summary>The bytes of a file that the service wrote under its web root, src/.</summary>
-    public static byte[] WebRootFile(string path)
+    public static byte[] WebRootFile(string path) => File.ReadAllBytes(WebRootPath(path));
+
+    /// <summary>The full path of a file under the service's web root, src/.</summary>
+    public static string WebRootPath(string path)
     {
         var folder = new DirectoryInfo(AppContext.BaseDirectory);
         while (!File.Exists(Path.Combine(folder.FullName, "src", "Web.config")))
             folder = folder.Parent!;
-        return File.ReadAllBytes(Path.Combine(folder.FullName, "src", path));
+        return Path.Combine(folder.FullName, "src", path);
+    }
+
+    /// <summary>Checks that the service left these fields out of a user object that it answered.</summary>
+    public static void AssertLeftOut(JsonElement user, params string[] names)
+    {
+        foreach (string name in names)
+            Assert.False(user.TryGetProperty(name, out _), name + " answered in " + user);
     }
 
     public static void AssertError(JsonElement answer, int number, string error)
