@@ -25,7 +25,7 @@ namespace WebService
 			string strRes = string.Empty;
 			bool IsErr = false;
 			Friend objFriend = new Friend();
-			DataConfirmation objDataConfirm = new DataConfirmation();
+			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
 			try
 			{
@@ -192,7 +192,7 @@ namespace WebService
 
 				int _lngError = 0;
 				string _strError = string.Empty;
-				if (ex.Message.IndexOf('|') > 0)
+				if (ex.Message.StartsWith("50000|"))
 				{
 					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
 					if (_lngError == 50000)
@@ -206,7 +206,7 @@ namespace WebService
 					_lngError = 0;
 					_strError = ex.Message;
 				}
-				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
 					_strError = "Could not delete. Reference Exists.";
 
 				objDataConfirm.DataId = 0;
@@ -231,7 +231,7 @@ namespace WebService
 			string strRes = string.Empty;
 			bool IsErr = false;
 			List<Pair> _List_Pair = new List<Pair>();
-			DataConfirmation objDataConfirm = new DataConfirmation();
+			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
 			try
 			{
@@ -337,12 +337,12 @@ namespace WebService
 							objDataConfirm.DataConfirm_DataObject = _List_Pair;
 						}
 					}
-
-					JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
-					strRes = jsonSerializer.Serialize(objDataConfirm);
-
-					Context.Response.Write(strRes);
 				}
+
+				JavaScriptSerializer jsonSerializer = new JavaScriptSerializer();
+				strRes = jsonSerializer.Serialize(objDataConfirm);
+
+				Context.Response.Write(strRes);
 			}
 			catch (Exception ex)
 			{
@@ -350,7 +350,7 @@ namespace WebService
 
 				int _lngError = 0;
 				string _strError = string.Empty;
-				if (ex.Message.IndexOf('|') > 0)
+				if (ex.Message.StartsWith("50000|"))
 				{
 					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
 					if (_lngError == 50000)
@@ -364,7 +364,7 @@ namespace WebService
 					_lngError = 0;
 					_strError = ex.Message;
 				}
-				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
 					_strError = "Could not delete. Reference Exists.";
 
 				objDataConfirm.DataId = 0;
@@ -387,7 +387,7 @@ namespace WebService
 			string strRes = string.Empty;
 			bool IsErr = false;
 			PairDisplay objPair = new PairDisplay();
-			DataConfirmation objDataConfirm = new DataConfirmation();
+			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
 			try
 			{
@@ -430,7 +430,7 @@ namespace WebService
 
 				int _lngError = 0;
 				string _strError = string.Empty;
-				if (ex.Message.IndexOf('|') > 0)
+				if (ex.Message.StartsWith("50000|"))
 				{
 					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
 					if (_lngError == 50000)
@@ -444,7 +444,7 @@ namespace WebService
 					_lngError = 0;
 					_strError = ex.Message;
 				}
-				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
 					_strError = "Could not delete. Reference Exists.";
 
 				objDataConfirm.DataId = 0;
@@ -467,7 +467,7 @@ namespace WebService
 			string strRes = string.Empty;
 			bool IsErr = false;
 			List<Pair> _List_Pair = new List<Pair>();
-			DataConfirmation objDataConfirm = new DataConfirmation();
+			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
 			try
 			{
@@ -570,7 +570,7 @@ namespace WebService
 
 				int _lngError = 0;
 				string _strError = string.Empty;
-				if (ex.Message.IndexOf('|') > 0)
+				if (ex.Message.StartsWith("50000|"))
 				{
 					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
 					if (_lngError == 50000)
@@ -584,7 +584,7 @@ namespace WebService
 					_lngError = 0;
 					_strError = ex.Message;
 				}
-				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
 					_strError = "Could not delete. Reference Exists.";
 
 				objDataConfirm.DataId = 0;

@@ -97,7 +97,7 @@ namespace WebService
             {
                 objData = new DataConfirmation(); int ErrNumber = 0;
                 string ErrDescription = String.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrNumber == 50000)
@@ -112,7 +112,7 @@ namespace WebService
                     ErrDescription = ex.Message;
                 }
 
-                if (ErrDescription.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrDescription = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -189,7 +189,7 @@ namespace WebService
             {
                 objData = new DataConfirmation(); int ErrNumber = 0;
                 string ErrDescription = String.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrNumber == 50000)
@@ -204,7 +204,7 @@ namespace WebService
                     ErrDescription = ex.Message;
                 }
 
-                if (ErrDescription.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrDescription = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -280,7 +280,7 @@ namespace WebService
             {
                 objData = new DataConfirmation(); int ErrNumber = 0;
                 string ErrDescription = String.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrNumber == 50000)
@@ -295,7 +295,7 @@ namespace WebService
                     ErrDescription = ex.Message;
                 }
 
-                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrDescription = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -321,7 +321,7 @@ namespace WebService
             bool Flag = false;
             User objuser = new User();
 
-            DataConfirmation objData = new DataConfirmation();
+            DataConfirmation objData = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string DefaultPanImageUrl = "http://zenritix.example/backend/webservice/DefaultPics/pancard.png";
@@ -454,17 +454,18 @@ namespace WebService
                             }
                         }
                     }
-                    var js = new JavaScriptSerializer();
-                    Json = js.Serialize(objData);
-
-                    Context.Response.Write(Json);
                 }
+
+                var js = new JavaScriptSerializer();
+                Json = js.Serialize(objData);
+
+                Context.Response.Write(Json);
             }
             catch (Exception ex)
             {
                 objData = new DataConfirmation(); int ErrNumber = 0;
                 string ErrDescription = String.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrNumber == 50000)
@@ -479,7 +480,7 @@ namespace WebService
                     ErrDescription = ex.Message;
                 }
 
-                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrDescription = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -634,7 +635,7 @@ namespace WebService
             {
                 objData = new DataConfirmation(); int ErrNumber = 0;
                 string ErrDescription = String.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrNumber == 50000)
@@ -649,7 +650,7 @@ namespace WebService
                     ErrDescription = ex.Message;
                 }
 
-                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrDescription.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrDescription = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;

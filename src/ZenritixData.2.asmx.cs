@@ -100,7 +100,7 @@ namespace WebService
                 objData = new DataConfirmation();
                 int iErrorNum = 0;
                 string sMessage = string.Empty;
-                if (e.Message.IndexOf('|') > 0)
+                if (e.Message.StartsWith("50000|"))
                 {
                     iErrorNum = Convert.ToInt32(e.Message.Split('|')[0]);
                     if (iErrorNum == 50000)
@@ -115,7 +115,7 @@ namespace WebService
                     sMessage = e.Message;
                 }
 
-                if (sMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     sMessage = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -207,7 +207,7 @@ namespace WebService
                 objData = new DataConfirmation();
                 int iErrorNum = 0;
                 string sMessage = string.Empty;
-                if (e.Message.IndexOf('|') > 0)
+                if (e.Message.StartsWith("50000|"))
                 {
                     iErrorNum = Convert.ToInt32(e.Message.Split('|')[0]);
                     if (iErrorNum == 50000)
@@ -222,7 +222,7 @@ namespace WebService
                     sMessage = e.Message;
                 }
 
-                if (sMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     sMessage = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -315,7 +315,7 @@ namespace WebService
                 objData = new DataConfirmation();
                 int iErrorNum = 0;
                 string sMessage = string.Empty;
-                if (e.Message.IndexOf('|') > 0)
+                if (e.Message.StartsWith("50000|"))
                 {
                     iErrorNum = Convert.ToInt32(e.Message.Split('|')[0]);
                     if (iErrorNum == 50000)
@@ -330,7 +330,7 @@ namespace WebService
                     sMessage = e.Message;
                 }
 
-                if (sMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     sMessage = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -517,7 +517,7 @@ namespace WebService
                 objData = new DataConfirmation();
                 int iErrorNum = 0;
                 string sMessage = string.Empty;
-                if (e.Message.IndexOf('|') > 0)
+                if (e.Message.StartsWith("50000|"))
                 {
                     iErrorNum = Convert.ToInt32(e.Message.Split('|')[0]);
                     if (iErrorNum == 50000)
@@ -532,7 +532,7 @@ namespace WebService
                     sMessage = e.Message;
                 }
 
-                if (sMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     sMessage = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -634,7 +634,7 @@ namespace WebService
                 objData = new DataConfirmation();
                 int iErrorNum = 0;
                 string sMessage = string.Empty;
-                if (e.Message.IndexOf('|') > 0)
+                if (e.Message.StartsWith("50000|"))
                 {
                     iErrorNum = Convert.ToInt32(e.Message.Split('|')[0]);
                     if (iErrorNum == 50000)
@@ -649,7 +649,7 @@ namespace WebService
                     sMessage = e.Message;
                 }
 
-                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (sMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     sMessage = "Could not delete. Reference Exists.";
 
                 objData.DataId = 0;
@@ -679,16 +679,17 @@ namespace WebService
                     return false;
                 }
 
-                FileStream fs = new FileStream(filePath,
+                using (FileStream fs = new FileStream(filePath,
                     FileMode.Create, 
-                    FileAccess.ReadWrite, FileShare.ReadWrite);
-
-                BinaryWriter binWriter = new BinaryWriter(fs);
-                binWriter.Write(Pic);
-                binWriter.Flush();
-                fs.Flush();
-                fs.Close();
-                binWriter.Close();
+                    FileAccess.ReadWrite, FileShare.ReadWrite))
+                using (BinaryWriter binWriter = new BinaryWriter(fs))
+                {
+                    binWriter.Write(Pic);
+                    binWriter.Flush();
+                    fs.Flush();
+                    fs.Close();
+                    binWriter.Close();
+                }
                 return true;
             }
             catch(Exception ex)
@@ -701,16 +702,16 @@ namespace WebService
 
         protected byte[] ConvertFileToBinary(string filePath)
         {
-            FileStream fs = new FileStream(filePath,
-                               FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite);
-            BinaryReader binReader = new BinaryReader(fs);
-
-            byte[] byteFile = new byte[fs.Length];
-            binReader.Read(byteFile, 0, (int) fs.Length);
-            fs.Flush();
-            binReader.Close();
-            fs.Close();
-            return byteFile;
+            using (FileStream fs = new FileStream(filePath,
+                               FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite))
+            using (BinaryReader binReader = new BinaryReader(fs))
+            {
+                byte[] byteFile = binReader.ReadBytes((int) fs.Length);
+                fs.Flush();
+                binReader.Close();
+                fs.Close();
+                return byteFile;
+            }
         }
     }
 }

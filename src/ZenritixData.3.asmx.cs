@@ -84,7 +84,7 @@ namespace WebService
                 objDataConfirm = new DataConfirmation();
                 int errorNumber = 0;
                 string errorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     errorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (errorNumber == 50000)
@@ -98,7 +98,7 @@ namespace WebService
                     errorNumber = 0;
                     errorMessage = ex.Message;
                 }
-                if (errorMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     errorMessage = "Could not delete. Reference Exists.";
                 objDataConfirm.DataId = 0;
                 objDataConfirm.IsError = true;
@@ -250,7 +250,7 @@ namespace WebService
                 objDataConfirm = new DataConfirmation();
                 int errorNumber = 0;
                 string errorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     errorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (errorNumber == 50000)
@@ -264,7 +264,7 @@ namespace WebService
                     errorNumber = 0;
                     errorMessage = ex.Message;
                 }
-                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     errorMessage = "Could not delete. Reference Exists.";
                 objDataConfirm.DataId = 0;
                 objDataConfirm.IsError = true;
@@ -289,7 +289,7 @@ namespace WebService
             string JsonString = string.Empty;
             bool IsRecord = false;
             User objStateLst = new User();
-            DataConfirmation objDataConfirm = new DataConfirmation();
+            DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string sDefaultPanPic = "http://media.example/backend/webservice/DefaultPics/pancard.png";
@@ -402,11 +402,11 @@ namespace WebService
                             objDataConfirm.DataConfirm_DataObject = objStateLst;
                         }
                     }
-                   
-                    System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    JsonString = js.Serialize(objDataConfirm);
-                    Context.Response.Write(JsonString);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
+                JsonString = js.Serialize(objDataConfirm);
+                Context.Response.Write(JsonString);
                 
             }
             catch (Exception ex)
@@ -414,7 +414,7 @@ namespace WebService
                 objDataConfirm = new DataConfirmation();
                 int errorNumber = 0;
                 string errorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     errorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (errorNumber == 50000)
@@ -428,7 +428,7 @@ namespace WebService
                     errorNumber = 0;
                     errorMessage = ex.Message;
                 }
-                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     errorMessage = "Could not delete. Reference Exists.";
                 objDataConfirm.DataId = 0;
                 objDataConfirm.IsError = true;
@@ -451,7 +451,7 @@ namespace WebService
             string JsonString = string.Empty;
             bool IsRecord = false;
             User objStateLst = new User();
-            DataConfirmation objDataConfirm = new DataConfirmation();
+            DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string sDefaultPanPic = "http://media.example/backend/webservice/DefaultPics/pancard.png";
@@ -572,11 +572,11 @@ namespace WebService
                             objDataConfirm.DataConfirm_DataObject = objStateLst;
                         }
                     }
-                   
-                    System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    JsonString = js.Serialize(objDataConfirm);
-                    Context.Response.Write(JsonString);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer js = new System.Web.Script.Serialization.JavaScriptSerializer();
+                JsonString = js.Serialize(objDataConfirm);
+                Context.Response.Write(JsonString);
                 
             }
             catch (Exception ex)
@@ -584,7 +584,7 @@ namespace WebService
                 objDataConfirm = new DataConfirmation();
                 int errorNumber = 0;
                 string errorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     errorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (errorNumber == 50000)
@@ -598,7 +598,7 @@ namespace WebService
                     errorNumber = 0;
                     errorMessage = ex.Message;
                 }
-                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (errorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     errorMessage = "Could not delete. Reference Exists.";
                 objDataConfirm.DataId = 0;
                 objDataConfirm.IsError = true;

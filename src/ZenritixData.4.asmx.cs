@@ -19,7 +19,7 @@ namespace WebService
             string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
-            DataConfirmation objDataConfirmation = new DataConfirmation();
+            DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string confirmation = GeneralClass.Decrypt(AuthKey);
@@ -124,17 +124,18 @@ namespace WebService
                             objDataConfirmation.DataConfirm_DataObject = objUser;
                         }
                     }
-                    System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    serializedResult = serializer1.Serialize(objDataConfirmation);
-                    Context.Response.Write(serializedResult);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
+                serializedResult = serializer1.Serialize(objDataConfirmation);
+                Context.Response.Write(serializedResult);
             }
             catch (Exception ex)
             {
                 objDataConfirmation = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorString = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -149,7 +150,7 @@ namespace WebService
                     ErrorString = ex.Message;
                 }
 
-                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorString = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -172,7 +173,7 @@ namespace WebService
             string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
-            DataConfirmation objDataConfirmation = new DataConfirmation();
+            DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string confirmation = GeneralClass.Decrypt(AuthKey);
@@ -277,17 +278,18 @@ namespace WebService
                             objDataConfirmation.DataConfirm_DataObject = objUser;
                         }
                     }
-                    System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    serializedResult = serializer1.Serialize(objDataConfirmation);
-                    Context.Response.Write(serializedResult);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
+                serializedResult = serializer1.Serialize(objDataConfirmation);
+                Context.Response.Write(serializedResult);
             }
             catch (Exception ex)
             {
                 objDataConfirmation = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorString = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -302,7 +304,7 @@ namespace WebService
                     ErrorString = ex.Message;
                 }
 
-                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorString = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -325,7 +327,7 @@ namespace WebService
             string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
-            DataConfirmation objDataConfirmation = new DataConfirmation();
+            DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string confirmation = GeneralClass.Decrypt(AuthKey);
@@ -430,17 +432,18 @@ namespace WebService
                             objDataConfirmation.DataConfirm_DataObject = objUser;
                         }
                     }
-                    System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    serializedResult = serializer1.Serialize(objDataConfirmation);
-                    Context.Response.Write(serializedResult);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer serializer1 = new System.Web.Script.Serialization.JavaScriptSerializer();
+                serializedResult = serializer1.Serialize(objDataConfirmation);
+                Context.Response.Write(serializedResult);
             }
             catch (Exception ex)
             {
                 objDataConfirmation = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorString = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -455,7 +458,7 @@ namespace WebService
                     ErrorString = ex.Message;
                 }
 
-                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorString.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorString = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;

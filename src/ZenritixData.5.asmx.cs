@@ -27,7 +27,7 @@ namespace WebService
             string JsonData = string.Empty;
 
             User ObjUser = new User();
-            DataConfirmation ObjDataConfirmation = new DataConfirmation();
+            DataConfirmation ObjDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
             try
             {
@@ -157,15 +157,15 @@ namespace WebService
                             #endregion                            
                         }
                     }
-
-                    #region [ Return ]
-
-                    JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    JsonData = serializer.Serialize(ObjDataConfirmation);
-                    Context.Response.Write(JsonData);
-
-                    #endregion
                 }
+
+                #region [ Return ]
+
+                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                JsonData = serializer.Serialize(ObjDataConfirmation);
+                Context.Response.Write(JsonData);
+
+                #endregion
             }
             catch (Exception exception)
             {
@@ -176,7 +176,7 @@ namespace WebService
                 int ErrorNo = 0;
                 string ErrorMessage = string.Empty;
 
-                if (exception.Message.IndexOf('|') > 0)
+                if (exception.Message.StartsWith("50000|"))
                 {
                     ErrorNo = Convert.ToInt32(exception.Message.Split('|')[0]);
 
@@ -192,7 +192,7 @@ namespace WebService
                     ErrorMessage = exception.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 ObjDataConfirmation.DataId = 0;
@@ -223,7 +223,7 @@ namespace WebService
             string JsonData = string.Empty;
 
             User ObjUser = new User();
-            DataConfirmation ObjDataConfirmation = new DataConfirmation();
+            DataConfirmation ObjDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
             try
             {
@@ -353,15 +353,15 @@ namespace WebService
                             #endregion                            
                         }
                     }
-
-                    #region [ Return ]
-
-                    JavaScriptSerializer serializer = new JavaScriptSerializer();
-                    JsonData = serializer.Serialize(ObjDataConfirmation);
-                    Context.Response.Write(JsonData);
-
-                    #endregion
                 }
+
+                #region [ Return ]
+
+                JavaScriptSerializer serializer = new JavaScriptSerializer();
+                JsonData = serializer.Serialize(ObjDataConfirmation);
+                Context.Response.Write(JsonData);
+
+                #endregion
             }
             catch (Exception exception)
             {
@@ -372,7 +372,7 @@ namespace WebService
                 int ErrorNo = 0;
                 string ErrorMessage = string.Empty;
 
-                if (exception.Message.IndexOf('|') > 0)
+                if (exception.Message.StartsWith("50000|"))
                 {
                     ErrorNo = Convert.ToInt32(exception.Message.Split('|')[0]);
 
@@ -388,7 +388,7 @@ namespace WebService
                     ErrorMessage = exception.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 ObjDataConfirmation.DataId = 0;
@@ -483,7 +483,7 @@ namespace WebService
                 int ErrorNo = 0;
                 string ErrorMessage = string.Empty;
 
-                if (exception.Message.IndexOf('|') > 0)
+                if (exception.Message.StartsWith("50000|"))
                 {
                     ErrorNo = Convert.ToInt32(exception.Message.Split('|')[0]);
 
@@ -499,7 +499,7 @@ namespace WebService
                     ErrorMessage = exception.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 ObjDataConfirmation.DataId = 0;
@@ -586,6 +586,8 @@ namespace WebService
 
                     }
 
+                    if (!string.IsNullOrEmpty(ErrorMessage))
+                        throw new Exception(ErrorMessage);
                     DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserProof] @OpType = 'I',  @UserId=" + UserId + ", @ProofId=" + ProofId + ", @FrontImage='" + ProofFrontImage + "', @BackImage='" + ProofBackImage + "'");
 
                     if (DTResults != null && DTResults.Rows.Count > 0)
@@ -646,7 +648,7 @@ namespace WebService
                 int ErrorNo = 0;
                 ErrorMessage = string.Empty;
 
-                if (exception.Message.IndexOf('|') > 0)
+                if (exception.Message.StartsWith("50000|"))
                 {
                     ErrorNo = Convert.ToInt32(exception.Message.Split('|')[0]);
 
@@ -662,7 +664,7 @@ namespace WebService
                     ErrorMessage = exception.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 ObjDataConfirmation.DataId = 0;
@@ -771,7 +773,7 @@ namespace WebService
                 int ErrorNo = 0;
                 string ErrorMessage = string.Empty;
 
-                if (exception.Message.IndexOf('|') > 0)
+                if (exception.Message.StartsWith("50000|"))
                 {
                     ErrorNo = Convert.ToInt32(exception.Message.Split('|')[0]);
 
@@ -787,7 +789,7 @@ namespace WebService
                     ErrorMessage = exception.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 ObjDataConfirmation.DataId = 0;

@@ -80,7 +80,7 @@ namespace WebService
                 objDataConfirmation = new DataConfirmation();
                 int iErrorNumber = 0;
                 string strErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     iErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (iErrorNumber == 50000)
@@ -94,7 +94,7 @@ namespace WebService
                     iErrorNumber = 0;
                     strErrorMessage = ex.Message;
                 }
-                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strErrorMessage = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -172,7 +172,7 @@ namespace WebService
                 objDataConfirmation = new DataConfirmation();
                 int iErrorNumber = 0;
                 string strErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     iErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (iErrorNumber == 50000)
@@ -186,7 +186,7 @@ namespace WebService
                     iErrorNumber = 0;
                     strErrorMessage = ex.Message;
                 }
-                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strErrorMessage = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -358,7 +358,7 @@ namespace WebService
                 objDataConfirmation = new DataConfirmation();
                 int iErrorNumber=0;
                 string strErrorMessage=string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     iErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (iErrorNumber == 50000)
@@ -372,7 +372,7 @@ namespace WebService
                     iErrorNumber = 0;
                     strErrorMessage = ex.Message;
                 }
-                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strErrorMessage = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -446,7 +446,7 @@ namespace WebService
                 objDataConfirmation = new DataConfirmation();
                 int iErrorNumber = 0;
                 string strErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     iErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (iErrorNumber == 50000)
@@ -460,7 +460,7 @@ namespace WebService
                     iErrorNumber = 0;
                     strErrorMessage = ex.Message;
                 }
-                if (strErrorMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strErrorMessage = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;
@@ -592,7 +592,7 @@ namespace WebService
                 else
                 {
                     objDataConfirmation.DataId = 0;
-                    objDataConfirmation.IsError = false;
+                    objDataConfirmation.IsError = true;
                     objDataConfirmation.ErrorNumber = 999;
                     objDataConfirmation.Error = "No Record found.";
                     objDataConfirmation.DataConfirm_DataObject = null;
@@ -605,7 +605,7 @@ namespace WebService
                 objDataConfirmation = new DataConfirmation();
                 int iErrorNumber = 0;
                 string strErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     iErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (iErrorNumber == 50000)
@@ -619,7 +619,7 @@ namespace WebService
                     iErrorNumber = 0;
                     strErrorMessage = ex.Message;
                 }
-                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strErrorMessage = "Could not delete. Reference Exists.";
 
                 objDataConfirmation.DataId = 0;

@@ -190,7 +190,7 @@ namespace WebService
                 else
                 {
                     JSONResult.DataId = 0;
-                    JSONResult.IsError = false;
+                    JSONResult.IsError = true;
                     JSONResult.ErrorNumber = 999;
                     JSONResult.Error = "No Record found.";
                     JSONResult.DataConfirm_DataObject = null;
@@ -203,7 +203,7 @@ namespace WebService
             {
                 JSONResult = new DataConfirmation();
                 int intErrorNumber = 0; string strError = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
                     if (intErrorNumber == 50000)
@@ -218,7 +218,7 @@ namespace WebService
                     strError = ex.Message;
                 }
 
-                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strError = "Could not delete. Reference Exists.";
 
                 JSONResult.DataId = 0;
@@ -240,7 +240,7 @@ namespace WebService
             bool blnIsRecordFound = false;
             List<Friend> lstFriend = new List<Friend>();
 
-            DataConfirmation JSONResult = new DataConfirmation();
+            DataConfirmation JSONResult = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
@@ -376,18 +376,18 @@ namespace WebService
                             JSONResult.DataConfirm_DataObject = lstFriend;
                         }
                     }
-
-                    JavaScriptSerializer js = new JavaScriptSerializer();
-                    strFinalResult = js.Serialize(JSONResult);
-
-                    Context.Response.Write(strFinalResult);
                 }
+
+                JavaScriptSerializer js = new JavaScriptSerializer();
+                strFinalResult = js.Serialize(JSONResult);
+
+                Context.Response.Write(strFinalResult);
             }
             catch (Exception ex)
             {
                 JSONResult = new DataConfirmation();
                 int intErrorNumber = 0; string strError = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
                     if (intErrorNumber == 50000)
@@ -402,7 +402,7 @@ namespace WebService
                     strError = ex.Message;
                 }
 
-                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strError = "Could not delete. Reference Exists.";
 
                 JSONResult.DataId = 0;
@@ -426,7 +426,7 @@ namespace WebService
             bool blnIsRecordFound = false;
             List<Friend> lstFriend = new List<Friend>();
 
-            DataConfirmation JSONResult = new DataConfirmation();
+            DataConfirmation JSONResult = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
@@ -560,18 +560,18 @@ namespace WebService
                             JSONResult.DataConfirm_DataObject = lstFriend;
                         }
                     }
-
-                    JavaScriptSerializer js = new JavaScriptSerializer();
-                    strFinalResult = js.Serialize(JSONResult);
-
-                    Context.Response.Write(strFinalResult);
                 }
+
+                JavaScriptSerializer js = new JavaScriptSerializer();
+                strFinalResult = js.Serialize(JSONResult);
+
+                Context.Response.Write(strFinalResult);
             }
             catch (Exception ex)
             {
                 JSONResult = new DataConfirmation();
                 int intErrorNumber = 0; string strError = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
                     if (intErrorNumber == 50000)
@@ -586,7 +586,7 @@ namespace WebService
                     strError = ex.Message;
                 }
 
-                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     strError = "Could not delete. Reference Exists.";
 
                 JSONResult.DataId = 0;

@@ -28,7 +28,7 @@ namespace WebService
             string strJson = string.Empty;
             bool IsRecordFound = false;
             List<Pair> objModelList = new List<Pair>();
-            DataConfirmation objConfirmationList = new DataConfirmation();
+            DataConfirmation objConfirmationList = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
@@ -137,7 +137,7 @@ namespace WebService
                 objConfirmationList = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -152,7 +152,7 @@ namespace WebService
                     ErrorMessage = ex.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 objConfirmationList.DataId = 0;
@@ -174,7 +174,7 @@ namespace WebService
             string strJson = string.Empty;
             bool IsRecordFound = false;
             List<Pair> objModelList = new List<Pair>();
-            DataConfirmation objConfirmationList = new DataConfirmation();
+            DataConfirmation objConfirmationList = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
@@ -284,7 +284,7 @@ namespace WebService
                 objConfirmationList = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -299,7 +299,7 @@ namespace WebService
                     ErrorMessage = ex.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 objConfirmationList.DataId = 0;
@@ -404,7 +404,7 @@ namespace WebService
                 else
                 {
                     objConfirmationList.DataId = 0;
-                    objConfirmationList.IsError = false;
+                    objConfirmationList.IsError = true;
                     objConfirmationList.ErrorNumber = 999;
                     objConfirmationList.Error = "No Record found.";
                     objConfirmationList.DataConfirm_DataObject = null;
@@ -417,7 +417,7 @@ namespace WebService
                 objConfirmationList = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -432,7 +432,7 @@ namespace WebService
                     ErrorMessage = ex.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
 
                 objConfirmationList.DataId = 0;
@@ -494,7 +494,7 @@ namespace WebService
                 else
                 {
                     objConfirmationList.DataId = 0;
-                    objConfirmationList.IsError = false;
+                    objConfirmationList.IsError = true;
                     objConfirmationList.ErrorNumber = 999;
                     objConfirmationList.Error = "No Record found.";
                     objConfirmationList.DataConfirm_DataObject = null;
@@ -507,7 +507,7 @@ namespace WebService
                 objConfirmationList = new DataConfirmation();
                 int ErrorNumber = 0;
                 string ErrorMessage = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     ErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (ErrorNumber == 50000)
@@ -522,7 +522,7 @@ namespace WebService
                     ErrorMessage = ex.Message;
                 }
 
-                if (ErrorMessage.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (ErrorMessage.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     ErrorMessage = "Could not delete. Reference Exists.";
                 objConfirmationList.DataId = 0;
                 objConfirmationList.IsError = true;

@@ -151,7 +151,7 @@ namespace WebService
                 _kDataConfirmation = new DataConfirmation();
                 int liCode = 0;
                 string lsMesg = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     liCode = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (liCode == 50000)
@@ -162,7 +162,7 @@ namespace WebService
                 }
                 else { liCode = 0; lsMesg = ex.Message; }
 
-                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     lsMesg = "Could not delete. Reference Exists.";
 
                 _kDataConfirmation.DataId = 0;
@@ -313,7 +313,7 @@ namespace WebService
                 _kDataConfirmation = new DataConfirmation();
                 int liCode = 0;
                 string lsMesg = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     liCode = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (liCode == 50000)
@@ -324,7 +324,7 @@ namespace WebService
                 }
                 else { liCode = 0; lsMesg = ex.Message; }
 
-                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     lsMesg = "Could not delete. Reference Exists.";
 
                 _kDataConfirmation.DataId = 0;
@@ -393,7 +393,7 @@ namespace WebService
                 _kDataConfirmation = new DataConfirmation();
                 int liCode = 0;
                 string lsMesg = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     liCode = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (liCode == 50000)
@@ -404,7 +404,7 @@ namespace WebService
                 }
                 else { liCode = 0; lsMesg = ex.Message; }
 
-                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     lsMesg = "Could not delete. Reference Exists.";
 
                 _kDataConfirmation.DataId = 0;
@@ -470,7 +470,7 @@ namespace WebService
                 _kDataConfirmation = new DataConfirmation();
                 int liCode = 0;
                 string lsMesg = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     liCode = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (liCode == 50000)
@@ -481,7 +481,7 @@ namespace WebService
                 }
                 else { liCode = 0; lsMesg = ex.Message; }
 
-                if (lsMesg.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     lsMesg = "Could not delete. Reference Exists.";
 
                 _kDataConfirmation.DataId = 0;
@@ -547,7 +547,7 @@ namespace WebService
                 _kDataConfirmation = new DataConfirmation();
                 int liCode = 0;
                 string lsMesg = string.Empty;
-                if (ex.Message.IndexOf('|') > 0)
+                if (ex.Message.StartsWith("50000|"))
                 {
                     liCode = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (liCode == 50000)
@@ -558,7 +558,7 @@ namespace WebService
                 }
                 else { liCode = 0; lsMesg = ex.Message; }
 
-                if (lsMesg.IndexOf("The DELETE Countryment conflicted with the REFERENCE constraint") > 0)
+                if (lsMesg.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     lsMesg = "Could not delete. Reference Exists.";
 
                 _kDataConfirmation.DataId = 0;

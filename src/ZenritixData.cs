@@ -180,7 +180,7 @@ namespace WebService
                 int _ErrorNumber = 0;
                 string _Error = string.Empty;
 
-                if (ee.Message.IndexOf('|') > 0)
+                if (ee.Message.StartsWith("50000|"))
                 {
                     _ErrorNumber = Convert.ToInt32(ee.Message.Split('|')[0]);
                     if (_ErrorNumber == 50000)
@@ -195,7 +195,7 @@ namespace WebService
                     _Error = ee.Message;
                 }
 
-                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     _Error = "Could not delete. Reference Exists.";
 
                 _objDataConfirmation.DataId = 0;
@@ -384,7 +384,7 @@ namespace WebService
                 int _ErrorNumber = 0;
                 string _Error = string.Empty;
 
-                if (ee.Message.IndexOf('|') > 0)
+                if (ee.Message.StartsWith("50000|"))
                 {
                     _ErrorNumber = Convert.ToInt32(ee.Message.Split('|')[0]);
                     if (_ErrorNumber == 50000)
@@ -399,7 +399,7 @@ namespace WebService
                     _Error = ee.Message;
                 }
 
-                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     _Error = "Could not delete. Reference Exists.";
 
                 _objDataConfirmation.DataId = 0;
@@ -410,7 +410,7 @@ namespace WebService
 
                 System.Web.Script.Serialization.JavaScriptSerializer serializerobj = new System.Web.Script.Serialization.JavaScriptSerializer();
                 UserData = serializerobj.Serialize(_objDataConfirmation);
-                UserData = UserData.Replace("DataConfirm_DataObject", "GetPANCardverification");
+                UserData = UserData.Replace("DataConfirm_DataObject", "UserProfilePicUpdate");
                 Context.Response.Write(UserData);
             }
         }
@@ -422,7 +422,7 @@ namespace WebService
             string UserData = string.Empty;
             bool IsData = false;
             List<Friend> _objData = new List<Friend>();
-            DataConfirmation _objDataConfirmation = new DataConfirmation();
+            DataConfirmation _objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
             try
             {
@@ -538,12 +538,12 @@ namespace WebService
                         _objDataConfirmation.Error = string.Empty;
                         _objDataConfirmation.DataConfirm_DataObject = _objData;
                     }
-
-                    System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
-                    UserData = serializer.Serialize(_objDataConfirmation);
-
-                    Context.Response.Write(UserData);
                 }
+
+                System.Web.Script.Serialization.JavaScriptSerializer serializer = new System.Web.Script.Serialization.JavaScriptSerializer();
+                UserData = serializer.Serialize(_objDataConfirmation);
+
+                Context.Response.Write(UserData);
             }
             catch (Exception ee)
             {
@@ -551,7 +551,7 @@ namespace WebService
                 int _ErrorNumber = 0;
                 string _Error = string.Empty;
 
-                if (ee.Message.IndexOf('|') > 0)
+                if (ee.Message.StartsWith("50000|"))
                 {
                     _ErrorNumber = Convert.ToInt32(ee.Message.Split('|')[0]);
                     if (_ErrorNumber == 50000)
@@ -566,7 +566,7 @@ namespace WebService
                     _Error = ee.Message;
                 }
 
-                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") > 0)
+                if (_Error.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
                     _Error = "Could not delete. Reference Exists.";
 
                 _objDataConfirmation.DataId = 0;
