@@ -571,8 +571,8 @@ namespace WebService
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
                     string strdata = "Exec [uspContactUs] @OpType = 'I', @ContactUsId=0"
-                    + ", @Name='" + EscapeSqlText(Name) + "', @EmailId='" + EscapeSqlText(EmailId) + "', @Subject='" + EscapeSqlText(Subject) + "', @ContactNo='" + EscapeSqlText(ContactNo) +
-                    "', @IsCurrentUser =" + CurrentUser + ", @Message='" + EscapeSqlText(Message) + "'";
+                    + ", @Name='" + EscapeSql(Name) + "', @EmailId='" + EscapeSql(EmailId) + "', @Subject='" + EscapeSql(Subject) + "', @ContactNo='" + EscapeSql(ContactNo) +
+                    "', @IsCurrentUser =" + CurrentUser + ", @Message='" + EscapeSql(Message) + "'";
 
                     DataTable dtb = objDBHelper.FillTable(strdata);
 
@@ -662,11 +662,6 @@ namespace WebService
                 strData = ser.Serialize(objData);
                 Context.Response.Write(strData);
             }
-        }
-
-        private static string EscapeSqlText(string value)
-        {
-            return value == null ? string.Empty : value.Replace("'", "''");
         }
 
         protected bool ConvertBinaryToFile(string filePath, byte[] Pic,ref string sError)

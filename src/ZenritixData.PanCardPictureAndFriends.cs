@@ -47,10 +47,10 @@ namespace WebService
                         if (pancardIsCreated)
                         {
                             PancardImageName = "http://media.example/backend/webservice/UserPANCardImages/" + PANNo.ToString() + ".png";
-                            _objDB.ExecuteNonQuery("Update tblUser Set PANNoName='" + SqlText(Name) + "',PANNoStateId=" + StateId + ", PancardImage = '" + SqlText(PancardImageName) + "', PANNo='" + SqlText(PANNo) + "', BirthDate='" + SqlText(BirthDate) + "' Where UserId = " + UserId.ToString());
+                            _objDB.ExecuteNonQuery("Update tblUser Set PANNoName='" + EscapeSql(Name) + "',PANNoStateId=" + StateId + ", PancardImage = '" + EscapeSql(PancardImageName) + "', PANNo='" + EscapeSql(PANNo) + "', BirthDate='" + EscapeSql(BirthDate) + "' Where UserId = " + UserId.ToString());
                         }
                         else
-                            _objDB.ExecuteNonQuery("Update tblUser Set PANNoName='" + SqlText(Name) + "',PANNoStateId=" + StateId + ",PancardImage = '', PANNo='" + SqlText(PANNo) + "', BirthDate='" + SqlText(BirthDate) + "' Where UserId = " + UserId.ToString());
+                            _objDB.ExecuteNonQuery("Update tblUser Set PANNoName='" + EscapeSql(Name) + "',PANNoStateId=" + StateId + ",PancardImage = '', PANNo='" + EscapeSql(PANNo) + "', BirthDate='" + EscapeSql(BirthDate) + "' Where UserId = " + UserId.ToString());
                     }
                     
                     if (string.IsNullOrEmpty(ErrorString)) {
@@ -585,11 +585,6 @@ namespace WebService
         {
             string baseFull = Path.GetFullPath(folder).TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar) + Path.DirectorySeparatorChar;
             return Path.GetFullPath(path).StartsWith(baseFull, StringComparison.OrdinalIgnoreCase);
-        }
-
-        private static string SqlText(string value)
-        {
-            return value == null ? null : value.Replace("'", "''");
         }
     }
 }

@@ -41,7 +41,7 @@ namespace WebService
                     ObjDBAccess.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     ObjDBAccess.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserExperience] @OpType = 'U', @UserId=" + UserId + ", @UserExperienceId=" + ExperienceId + ", @Location='"+ EscapeSqlText(Location) +"',@CompanyName='"+ EscapeSqlText(CompanyName) +"', @Position='"+ EscapeSqlText(Position) +"', @StartYear='"+ EscapeSqlText(StartYear) +"', @EndYear = '" + EscapeSqlText(EndYear) + "',@IsCurrent="+ IsCurrent +"" ?? "");
+                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserExperience] @OpType = 'U', @UserId=" + UserId + ", @UserExperienceId=" + ExperienceId + ", @Location='"+ EscapeSql(Location) +"',@CompanyName='"+ EscapeSql(CompanyName) +"', @Position='"+ EscapeSql(Position) +"', @StartYear='"+ EscapeSql(StartYear) +"', @EndYear = '" + EscapeSql(EndYear) + "',@IsCurrent="+ IsCurrent +"" ?? "");
 
                     if (DTResults != null && DTResults.Rows.Count > 0)
                     {
@@ -237,7 +237,7 @@ namespace WebService
                     ObjDBAccess.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     ObjDBAccess.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserEducation] @OpType = 'U', @UserId=" + UserId + ", @UserEducationId=" + EducationId + ", @CollegeName='" + EscapeSqlText(CollegeName) + "', @Degree='" + EscapeSqlText(Degree) + "', @StartYear='" + EscapeSqlText(StartYear) + "', @EndYear='" + EscapeSqlText(EndYear) + "'");
+                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserEducation] @OpType = 'U', @UserId=" + UserId + ", @UserEducationId=" + EducationId + ", @CollegeName='" + EscapeSql(CollegeName) + "', @Degree='" + EscapeSql(Degree) + "', @StartYear='" + EscapeSql(StartYear) + "', @EndYear='" + EscapeSql(EndYear) + "'");
 
                     if (DTResults != null && DTResults.Rows.Count > 0)
                     {
