@@ -29,10 +29,10 @@ namespace WebService
 
 			try
 			{
-				string strString = GeneralClass.Decrypt(AuthKey);
+				string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
 				WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-				if (strString == "Apomind")
+				if (strAuthKey == "Apomind")
 				{
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -47,8 +47,8 @@ namespace WebService
 						if(objDTRequestCount != null && objDTRequestCount.Rows.Count > 0)
 						{
 							int DailyLimit = Convert.ToInt32(objDTLimit.Rows[0]["DailyFriendRequest"]);
-							int TodayRequeslimit = Convert.ToInt32(objDTRequestCount.Rows[0]["CountRequest"]);
-							if(DailyLimit <= TodayRequeslimit)
+							int TodayRequestCount = Convert.ToInt32(objDTRequestCount.Rows[0]["CountRequest"]);
+							if(DailyLimit <= TodayRequestCount)
 							{
 								IsErr = true;
 								objDataConfirm.DataId = 0;
@@ -190,20 +190,20 @@ namespace WebService
 			{
 				objDataConfirm = new DataConfirmation();
 
-				int _lngError = 0;
+				int _intError = 0;
 				string _strError = string.Empty;
 				if (ex.Message.StartsWith("50000|"))
 				{
-					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
-					if (_lngError == 50000)
+					_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
+					if (_intError == 50000)
 					{
-						_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
+						_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
 						_strError = Convert.ToString(ex.Message.Split('|')[1]);
 					}
 				}
 				else
 				{
-					_lngError = 0;
+					_intError = 0;
 					_strError = ex.Message;
 				}
 				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
@@ -211,7 +211,7 @@ namespace WebService
 
 				objDataConfirm.DataId = 0;
 				objDataConfirm.IsError = true;
-				objDataConfirm.ErrorNumber = _lngError;
+				objDataConfirm.ErrorNumber = _intError;
 				objDataConfirm.Error = _strError;
 				objDataConfirm.DataConfirm_DataObject = null;
 
@@ -235,10 +235,10 @@ namespace WebService
 
 			try
 			{
-				string strString = GeneralClass.Decrypt(AuthKey);
+				string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
 				WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-				if (strString == "Apomind")
+				if (strAuthKey == "Apomind")
 				{
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -348,20 +348,20 @@ namespace WebService
 			{
 				objDataConfirm = new DataConfirmation();
 
-				int _lngError = 0;
+				int _intError = 0;
 				string _strError = string.Empty;
 				if (ex.Message.StartsWith("50000|"))
 				{
-					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
-					if (_lngError == 50000)
+					_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
+					if (_intError == 50000)
 					{
-						_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
+						_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
 						_strError = Convert.ToString(ex.Message.Split('|')[1]);
 					}
 				}
 				else
 				{
-					_lngError = 0;
+					_intError = 0;
 					_strError = ex.Message;
 				}
 				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
@@ -369,7 +369,7 @@ namespace WebService
 
 				objDataConfirm.DataId = 0;
 				objDataConfirm.IsError = true;
-				objDataConfirm.ErrorNumber = _lngError;
+				objDataConfirm.ErrorNumber = _intError;
 				objDataConfirm.Error = _strError;
 				objDataConfirm.DataConfirm_DataObject = null;
 
@@ -391,10 +391,10 @@ namespace WebService
 
 			try
 			{
-				string strString = GeneralClass.Decrypt(AuthKey);
+				string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
 				WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-				if (strString == "Apomind")
+				if (strAuthKey == "Apomind")
 				{
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -428,20 +428,20 @@ namespace WebService
 			{
 				objDataConfirm = new DataConfirmation();
 
-				int _lngError = 0;
+				int _intError = 0;
 				string _strError = string.Empty;
 				if (ex.Message.StartsWith("50000|"))
 				{
-					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
-					if (_lngError == 50000)
+					_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
+					if (_intError == 50000)
 					{
-						_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
+						_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
 						_strError = Convert.ToString(ex.Message.Split('|')[1]);
 					}
 				}
 				else
 				{
-					_lngError = 0;
+					_intError = 0;
 					_strError = ex.Message;
 				}
 				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
@@ -449,7 +449,7 @@ namespace WebService
 
 				objDataConfirm.DataId = 0;
 				objDataConfirm.IsError = true;
-				objDataConfirm.ErrorNumber = _lngError;
+				objDataConfirm.ErrorNumber = _intError;
 				objDataConfirm.Error = _strError;
 				objDataConfirm.DataConfirm_DataObject = null;
 
@@ -471,10 +471,10 @@ namespace WebService
 
 			try
 			{
-				string strString = GeneralClass.Decrypt(AuthKey);
+				string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
 				WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-				if (strString == "Apomind")
+				if (strAuthKey == "Apomind")
 				{
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -568,20 +568,20 @@ namespace WebService
 			{
 				objDataConfirm = new DataConfirmation();
 
-				int _lngError = 0;
+				int _intError = 0;
 				string _strError = string.Empty;
 				if (ex.Message.StartsWith("50000|"))
 				{
-					_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
-					if (_lngError == 50000)
+					_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
+					if (_intError == 50000)
 					{
-						_lngError = Convert.ToInt32(ex.Message.Split('|')[0]);
+						_intError = Convert.ToInt32(ex.Message.Split('|')[0]);
 						_strError = Convert.ToString(ex.Message.Split('|')[1]);
 					}
 				}
 				else
 				{
-					_lngError = 0;
+					_intError = 0;
 					_strError = ex.Message;
 				}
 				if (_strError.IndexOf("The DELETE statement conflicted with the REFERENCE constraint") >= 0)
@@ -589,7 +589,7 @@ namespace WebService
 
 				objDataConfirm.DataId = 0;
 				objDataConfirm.IsError = true;
-				objDataConfirm.ErrorNumber = _lngError;
+				objDataConfirm.ErrorNumber = _intError;
 				objDataConfirm.Error = _strError;
 				objDataConfirm.DataConfirm_DataObject = null;
 

@@ -22,9 +22,9 @@ namespace WebService
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string confirmation = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-                if (confirmation == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -176,9 +176,9 @@ namespace WebService
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string confirmation = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-                if (confirmation == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
@@ -330,9 +330,9 @@ namespace WebService
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string confirmation = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
                 WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
-                if (confirmation == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();

@@ -52,7 +52,7 @@ namespace WebService
                     DBHelper dbManager = new DBHelper();
                     dbManager.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     dbManager.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    string strPANProfile = "http://media.example/backend/webservice/DefaultPics/pancard.png";
+                    string strPANCardImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
                     string strProfileImage = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
 
                     DataTable dtResult = null;
@@ -85,16 +85,16 @@ namespace WebService
                                     objResult.Education = new Education[dtEducation.Rows.Count];
                                     for (int i = 0; i < dtEducation.Rows.Count; i++)
                                     {
-                                        Education objProd = new Education();
+                                        Education objEducation = new Education();
 
-                                        objProd.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                        objEducation.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
 
-                                        objProd.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
-                                        objProd.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
-                                        objProd.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
-                                        objProd.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
-                                        objProd.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
-                                        objResult.Education[i] = objProd;
+                                        objEducation.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                        objEducation.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
+                                        objEducation.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
+                                        objEducation.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
+                                        objEducation.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
+                                        objResult.Education[i] = objEducation;
                                     }
                                 }
                             }
@@ -110,18 +110,18 @@ namespace WebService
                                     objResult.Experience = new Experience[dtExperience.Rows.Count];
                                     for (int i = 0; i < dtExperience.Rows.Count; i++)
                                     {
-                                        Experience objProd = new Experience();
+                                        Experience objExperience = new Experience();
 
-                                        objProd.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                        objExperience.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
 
-                                        objProd.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
-                                        objProd.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
-                                        objProd.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
-                                        objProd.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
-                                        objProd.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
-                                        objProd.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
-                                        objProd.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
-                                        objResult.Experience[i] = objProd;
+                                        objExperience.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                        objExperience.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
+                                        objExperience.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
+                                        objExperience.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
+                                        objExperience.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
+                                        objExperience.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
+                                        objExperience.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
+                                        objResult.Experience[i] = objExperience;
                                     }
                                 }
                             }
@@ -158,7 +158,7 @@ namespace WebService
                             objResult.PANNoName = Convert.ToString(dtResult.Rows[0]["PANNoName"]);
                             objResult.PANNoStateName = Convert.ToString(dtResult.Rows[0]["PANNoState Name"]);
                             objResult.PANNo = Convert.ToString(dtResult.Rows[0]["PANNo"]);
-                            objResult.PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[0]["PANCardImage"])) ? strPANProfile : Convert.ToString(dtResult.Rows[0]["PANCardImage"]));
+                            objResult.PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[0]["PANCardImage"])) ? strPANCardImage : Convert.ToString(dtResult.Rows[0]["PANCardImage"]));
                             objResult.IsKYCVerified = Convert.ToInt32(dtResult.Rows[0]["IsKYCVerified"]);
                             objResult.IsActive = Convert.ToInt32(dtResult.Rows[0]["IsActive"]);
                             objResult.CreatedOn = Convert.ToString(dtResult.Rows[0]["CreatedOn"]);
@@ -247,7 +247,7 @@ namespace WebService
 
                 if (strAuthKey == "Zenritix")
                 {
-                    string strPANProfile = "http://media.example/backend/webservice/DefaultPics/pancard.png";
+                    string strPANCardImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
                     string strProfileImage = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
                     DBHelper dbManager = new DBHelper();
                     dbManager.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
@@ -278,17 +278,17 @@ namespace WebService
                                     {
                                         for (int i = 0; i < dtEducation.Rows.Count; i++)
                                         {
-                                            Education objProd = new Education();
+                                            Education objEducation = new Education();
 
-                                            objProd.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                            objEducation.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
 
-                                            objProd.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
-                                            objProd.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
-                                            objProd.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
-                                            objProd.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
-                                            objProd.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
+                                            objEducation.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                            objEducation.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
+                                            objEducation.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
+                                            objEducation.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
+                                            objEducation.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
 
-                                            lstAllEducation.Add(objProd);
+                                            lstAllEducation.Add(objEducation);
                                         }
                                     }
                                 }
@@ -302,19 +302,19 @@ namespace WebService
                                     {
                                         for (int i = 0; i < dtExperience.Rows.Count; i++)
                                         {
-                                            Experience objProd = new Experience();
+                                            Experience objExperience = new Experience();
 
-                                            objProd.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                            objExperience.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
 
-                                            objProd.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
-                                            objProd.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
-                                            objProd.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
-                                            objProd.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
-                                            objProd.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
-                                            objProd.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
-                                            objProd.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
+                                            objExperience.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                            objExperience.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
+                                            objExperience.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
+                                            objExperience.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
+                                            objExperience.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
+                                            objExperience.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
+                                            objExperience.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
 
-                                            lstAllExperience.Add(objProd);
+                                            lstAllExperience.Add(objExperience);
                                         }
                                     }
                                 }
@@ -349,7 +349,7 @@ namespace WebService
                                     PANNoName = Convert.ToString(dtResult.Rows[j]["PANNoName"]),
                                     PANNoStateName = Convert.ToString(dtResult.Rows[j]["PANNoState Name"]),
                                     PANNo = Convert.ToString(dtResult.Rows[j]["PANNo"]),
-                                    PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[j]["PANCardImage"])) ? strPANProfile : Convert.ToString(dtResult.Rows[j]["PANCardImage"])),
+                                    PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[j]["PANCardImage"])) ? strPANCardImage : Convert.ToString(dtResult.Rows[j]["PANCardImage"])),
                                     IsKYCVerified = Convert.ToInt32(dtResult.Rows[j]["IsKYCVerified"]),
                                     IsActive = Convert.ToInt32(dtResult.Rows[j]["IsActive"]),
                                     CreatedOn = Convert.ToString(dtResult.Rows[j]["CreatedOn"]),
@@ -433,7 +433,7 @@ namespace WebService
 
                 if (strAuthKey == "Zenritix")
                 {
-                    string strPANProfile = "http://media.example/backend/webservice/DefaultPics/pancard.png";
+                    string strPANCardImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
                     string strProfileImage = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
                     DBHelper dbManager = new DBHelper();
                     dbManager.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
@@ -462,17 +462,17 @@ namespace WebService
                                     {
                                         for (int i = 0; i < dtEducation.Rows.Count; i++)
                                         {
-                                            Education objProd = new Education();
+                                            Education objEducation = new Education();
 
-                                            objProd.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                            objEducation.DataId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
 
-                                            objProd.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
-                                            objProd.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
-                                            objProd.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
-                                            objProd.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
-                                            objProd.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
+                                            objEducation.EducationId = Convert.ToInt32(dtEducation.Rows[i]["EducationId"]);
+                                            objEducation.CollegeName = Convert.ToString(dtEducation.Rows[i]["CollegeName"]);
+                                            objEducation.Degree = Convert.ToString(dtEducation.Rows[i]["Degree"]);
+                                            objEducation.EndYear = Convert.ToString(dtEducation.Rows[i]["EndYear"]);
+                                            objEducation.StartYear = Convert.ToString(dtEducation.Rows[i]["StartYear"]);
 
-                                            lstAllEducation.Add(objProd);
+                                            lstAllEducation.Add(objEducation);
                                         }
                                     }
                                 }
@@ -486,19 +486,19 @@ namespace WebService
                                     {
                                         for (int i = 0; i < dtExperience.Rows.Count; i++)
                                         {
-                                            Experience objProd = new Experience();
+                                            Experience objExperience = new Experience();
 
-                                            objProd.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                            objExperience.DataId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
 
-                                            objProd.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
-                                            objProd.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
-                                            objProd.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
-                                            objProd.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
-                                            objProd.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
-                                            objProd.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
-                                            objProd.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
+                                            objExperience.ExperienceId = Convert.ToInt32(dtExperience.Rows[i]["ExperienceId"]);
+                                            objExperience.CompanyName = Convert.ToString(dtExperience.Rows[i]["CompanyName"]);
+                                            objExperience.Location = Convert.ToString(dtExperience.Rows[i]["Location"]);
+                                            objExperience.Position = Convert.ToString(dtExperience.Rows[i]["Position"]);
+                                            objExperience.StartYear = Convert.ToString(dtExperience.Rows[i]["StartYear"]);
+                                            objExperience.EndYear = Convert.ToString(dtExperience.Rows[i]["EndYear"]);
+                                            objExperience.IsCurrent = Convert.ToString(dtExperience.Rows[i]["IsCurrent"]);
 
-                                            lstAllExperience.Add(objProd);
+                                            lstAllExperience.Add(objExperience);
                                         }
                                     }
                                 }
@@ -533,7 +533,7 @@ namespace WebService
                                     PANNoName = Convert.ToString(dtResult.Rows[j]["PANNoName"]),
                                     PANNoStateName = Convert.ToString(dtResult.Rows[j]["PANNoState Name"]),
                                     PANNo = Convert.ToString(dtResult.Rows[j]["PANNo"]),
-                                    PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[j]["PANCardImage"])) ? strPANProfile : Convert.ToString(dtResult.Rows[j]["PANCardImage"])),
+                                    PANCardImage = (string.IsNullOrEmpty(Convert.ToString(dtResult.Rows[j]["PANCardImage"])) ? strPANCardImage : Convert.ToString(dtResult.Rows[j]["PANCardImage"])),
                                     IsKYCVerified = Convert.ToInt32(dtResult.Rows[j]["IsKYCVerified"]),
                                     IsActive = Convert.ToInt32(dtResult.Rows[j]["IsActive"]),
                                     CreatedOn = Convert.ToString(dtResult.Rows[j]["CreatedOn"]),

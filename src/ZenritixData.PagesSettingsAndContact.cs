@@ -41,9 +41,9 @@ namespace WebService
             {
                 string strModificationKey = GeneralClass.Encrypt("Zenritix");
 
-                string strModificationText = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
-                if (strModificationText == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     DBHelper objDBHelper = new DBHelper();
 
@@ -147,9 +147,9 @@ namespace WebService
             {
                 string strModificationKey = GeneralClass.Encrypt("Zenritix");
 
-                string strModificationText = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
-                if (strModificationText == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     DBHelper objDBHelper = new DBHelper();
 
@@ -254,9 +254,9 @@ namespace WebService
             {
                 string strModificationKey = GeneralClass.Encrypt("Zenritix");
 
-                string strModificationText = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
-                if (strModificationText == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     DBHelper objDBHelper = new DBHelper();
 
@@ -353,7 +353,7 @@ namespace WebService
 
             string strData = string.Empty;
 
-            User objDescs = new User();
+            User objUser = new User();
 
             DataConfirmation objData = new DataConfirmation();
 
@@ -361,9 +361,9 @@ namespace WebService
             {
                 string strModificationKey = GeneralClass.Encrypt("Zenritix");
 
-                string strModificationText = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
-                if (strModificationText == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     DBHelper objDBHelper = new DBHelper();
 
@@ -381,66 +381,66 @@ namespace WebService
                     {
                         Flag = true;
 
-                        objDescs.DataId = Convert.ToInt32(dtb.Rows[0]["UserId"]);
+                        objUser.DataId = Convert.ToInt32(dtb.Rows[0]["UserId"]);
 
-                        objDescs.UserId = Convert.ToInt32(dtb.Rows[0]["UserId"]);
-                        objDescs.UserName = Convert.ToString(dtb.Rows[0]["UserName"]);
-                        objDescs.EmailId = Convert.ToString(dtb.Rows[0]["EmailId"]);
-                        objDescs.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(dtb.Rows[0]["Password"].ToString());
-                        objDescs.BirthDate = Convert.ToString(dtb.Rows[0]["BirthDate"]);
-                        objDescs.Gender = Convert.ToString(dtb.Rows[0]["Gender"]);
-                        objDescs.UserType = Convert.ToString(dtb.Rows[0]["UserType"]);
-                        objDescs.AcTokenId = Convert.ToString(dtb.Rows[0]["AcTokenId"]);
-                        objDescs.RegisteredBy = Convert.ToString(dtb.Rows[0]["RegisteredBy"]);
-                        objDescs.ReferralCode = Convert.ToString(dtb.Rows[0]["ReferralCode"]);
-                        objDescs.ReferralUserId = Convert.ToInt64(dtb.Rows[0]["ReferralUserId"]);
-                        objDescs.IsCredited = Convert.ToInt32(dtb.Rows[0]["IsCredited"]);
-                        objDescs.WalletAmount = Convert.ToDecimal(dtb.Rows[0]["WalletAmount"]);
-                        objDescs.CreditAmount = Convert.ToDecimal(dtb.Rows[0]["CreditAmount"]);
+                        objUser.UserId = Convert.ToInt32(dtb.Rows[0]["UserId"]);
+                        objUser.UserName = Convert.ToString(dtb.Rows[0]["UserName"]);
+                        objUser.EmailId = Convert.ToString(dtb.Rows[0]["EmailId"]);
+                        objUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(dtb.Rows[0]["Password"].ToString());
+                        objUser.BirthDate = Convert.ToString(dtb.Rows[0]["BirthDate"]);
+                        objUser.Gender = Convert.ToString(dtb.Rows[0]["Gender"]);
+                        objUser.UserType = Convert.ToString(dtb.Rows[0]["UserType"]);
+                        objUser.AcTokenId = Convert.ToString(dtb.Rows[0]["AcTokenId"]);
+                        objUser.RegisteredBy = Convert.ToString(dtb.Rows[0]["RegisteredBy"]);
+                        objUser.ReferralCode = Convert.ToString(dtb.Rows[0]["ReferralCode"]);
+                        objUser.ReferralUserId = Convert.ToInt64(dtb.Rows[0]["ReferralUserId"]);
+                        objUser.IsCredited = Convert.ToInt32(dtb.Rows[0]["IsCredited"]);
+                        objUser.WalletAmount = Convert.ToDecimal(dtb.Rows[0]["WalletAmount"]);
+                        objUser.CreditAmount = Convert.ToDecimal(dtb.Rows[0]["CreditAmount"]);
 
-                        objDescs.MobileNo = Convert.ToString(dtb.Rows[0]["MobileNo"]);
-                        objDescs.OTP = Convert.ToString(dtb.Rows[0]["OTP"]);
-                        objDescs.IsOTPVerified = Convert.ToInt32(dtb.Rows[0]["IsOTPVerified"]);
-                        objDescs.IsEmailVerified = Convert.ToInt32(dtb.Rows[0]["IsEmailVerified"]);
+                        objUser.MobileNo = Convert.ToString(dtb.Rows[0]["MobileNo"]);
+                        objUser.OTP = Convert.ToString(dtb.Rows[0]["OTP"]);
+                        objUser.IsOTPVerified = Convert.ToInt32(dtb.Rows[0]["IsOTPVerified"]);
+                        objUser.IsEmailVerified = Convert.ToInt32(dtb.Rows[0]["IsEmailVerified"]);
 
-                        objDescs.ProfilePic = string.IsNullOrEmpty(Convert.ToString(dtb.Rows[0]["ProfilePic"])) ? defultProfilepic : Convert.ToString(dtb.Rows[0]["ProfilePic"]);
+                        objUser.ProfilePic = string.IsNullOrEmpty(Convert.ToString(dtb.Rows[0]["ProfilePic"])) ? defultProfilepic : Convert.ToString(dtb.Rows[0]["ProfilePic"]);
 
-                        objDescs.Address = Convert.ToString(dtb.Rows[0]["Address"]);
-                        objDescs.Country = Convert.ToString(dtb.Rows[0]["Country Name"]);
-                        objDescs.State = Convert.ToString(dtb.Rows[0]["State Name"]);
-                        objDescs.City = Convert.ToString(dtb.Rows[0]["City Name"]);
+                        objUser.Address = Convert.ToString(dtb.Rows[0]["Address"]);
+                        objUser.Country = Convert.ToString(dtb.Rows[0]["Country Name"]);
+                        objUser.State = Convert.ToString(dtb.Rows[0]["State Name"]);
+                        objUser.City = Convert.ToString(dtb.Rows[0]["City Name"]);
 
-                        objDescs.PANNoName = Convert.ToString(dtb.Rows[0]["PANNoName"]);
-                        objDescs.PANNoStateName = Convert.ToString(dtb.Rows[0]["PANNoState Name"]);
-                        objDescs.PANNo = Convert.ToString(dtb.Rows[0]["PANNo"]);
+                        objUser.PANNoName = Convert.ToString(dtb.Rows[0]["PANNoName"]);
+                        objUser.PANNoStateName = Convert.ToString(dtb.Rows[0]["PANNoState Name"]);
+                        objUser.PANNo = Convert.ToString(dtb.Rows[0]["PANNo"]);
 
-                        objDescs.PANCardImage = string.IsNullOrEmpty(Convert.ToString(dtb.Rows[0]["PANCardImage"])) ? "" : Convert.ToString(dtb.Rows[0]["PANCardImage"]);
+                        objUser.PANCardImage = string.IsNullOrEmpty(Convert.ToString(dtb.Rows[0]["PANCardImage"])) ? "" : Convert.ToString(dtb.Rows[0]["PANCardImage"]);
 
-                        objDescs.IsKYCVerified = Convert.ToInt32(dtb.Rows[0]["IsKYCVerified"]);
-                        objDescs.IsActive = Convert.ToInt32(dtb.Rows[0]["IsActive"]);
-                        objDescs.CreatedOn = Convert.ToString(dtb.Rows[0]["CreatedOn"]);
-                        objDescs.EndDate = Convert.ToString(dtb.Rows[0]["EndDate"]);
-                        objDescs.OnlineStatus = Convert.ToInt32(dtb.Rows[0]["OnlineStatus"]);
+                        objUser.IsKYCVerified = Convert.ToInt32(dtb.Rows[0]["IsKYCVerified"]);
+                        objUser.IsActive = Convert.ToInt32(dtb.Rows[0]["IsActive"]);
+                        objUser.CreatedOn = Convert.ToString(dtb.Rows[0]["CreatedOn"]);
+                        objUser.EndDate = Convert.ToString(dtb.Rows[0]["EndDate"]);
+                        objUser.OnlineStatus = Convert.ToInt32(dtb.Rows[0]["OnlineStatus"]);
 
-                        objDescs.FriendsRights = Convert.ToInt32(dtb.Rows[0]["FriendsRights"]);
-                        objDescs.PairsRights = Convert.ToInt32(dtb.Rows[0]["PairsRights"]);
-                        objDescs.StasticsRights = Convert.ToInt32(dtb.Rows[0]["StasticsRights"]);
+                        objUser.FriendsRights = Convert.ToInt32(dtb.Rows[0]["FriendsRights"]);
+                        objUser.PairsRights = Convert.ToInt32(dtb.Rows[0]["PairsRights"]);
+                        objUser.StasticsRights = Convert.ToInt32(dtb.Rows[0]["StasticsRights"]);
 
-                        objDescs.FriendsCount = Convert.ToInt32(dtb.Rows[0]["FriendCount"]);
-                        objDescs.PairsCount = Convert.ToInt32(dtb.Rows[0]["PairCount"]);
+                        objUser.FriendsCount = Convert.ToInt32(dtb.Rows[0]["FriendCount"]);
+                        objUser.PairsCount = Convert.ToInt32(dtb.Rows[0]["PairCount"]);
 
-                        objDescs.MusicSettings= Convert.ToInt32(dtb.Rows[0]["MusicSettings"]);
-                        objDescs.MicrophoneSettings = Convert.ToInt32(dtb.Rows[0]["MicrophoneSettings"]);
+                        objUser.MusicSettings= Convert.ToInt32(dtb.Rows[0]["MusicSettings"]);
+                        objUser.MicrophoneSettings = Convert.ToInt32(dtb.Rows[0]["MicrophoneSettings"]);
 
-                        objDescs.Message = "User SignIn Successfully";
+                        objUser.Message = "User SignIn Successfully";
 
-                        objDescs.Statistics = new Statistics[0];
+                        objUser.Statistics = new Statistics[0];
 
                         string strSql = "Exec uspUserEducation @Optype='S',@UserId=" + UserId + "";
 
                         DataTable dtb1 = objDBHelper.FillTable(strSql);
 
-                        objDescs.Education = new Education[dtb1.Rows.Count];
+                        objUser.Education = new Education[dtb1.Rows.Count];
 
                         if (dtb1 != null && dtb1.Rows.Count > 0)
                         {
@@ -455,7 +455,7 @@ namespace WebService
                                 objEducation.Degree = Convert.ToString(dtb1.Rows[i]["Degree"]);
                                 objEducation.EndYear = Convert.ToString(dtb1.Rows[i]["EndYear"]);
                                 objEducation.StartYear = Convert.ToString(dtb1.Rows[i]["StartYear"]);
-                                objDescs.Education[i] = objEducation;
+                                objUser.Education[i] = objEducation;
                             }
                         }
 
@@ -464,7 +464,7 @@ namespace WebService
 
                         DataTable dtb2 = objDBHelper.FillTable(strSql1);
 
-                        objDescs.Experience = new Experience[dtb2.Rows.Count];
+                        objUser.Experience = new Experience[dtb2.Rows.Count];
 
                         if (dtb2 != null && dtb2.Rows.Count > 0)
                         {
@@ -479,7 +479,7 @@ namespace WebService
                                 objExperience.StartYear = Convert.ToString(dtb2.Rows[i]["StartYear"]);
                                 objExperience.EndYear = Convert.ToString(dtb2.Rows[i]["EndYear"]);
                                 objExperience.IsCurrent = Convert.ToString(dtb2.Rows[i]["IsCurrent"]);
-                                objDescs.Experience[i] = objExperience;
+                                objUser.Experience[i] = objExperience;
                             }
                         }
                     }
@@ -494,7 +494,7 @@ namespace WebService
                     objData.ErrorNumber = 0;
                     objData.Error = string.Empty;
 
-                    objData.DataConfirm_DataObject = objDescs;
+                    objData.DataConfirm_DataObject = objUser;
 
                     strData = ser.Serialize(objData);
                 }
@@ -561,9 +561,9 @@ namespace WebService
 
             try
             {
-                string strModificationText = GeneralClass.Decrypt(AuthKey);
+                string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
-                if (strModificationText == "Zenritix")
+                if (strAuthKey == "Zenritix")
                 {
                     DBHelper objDBHelper = new DBHelper();
 

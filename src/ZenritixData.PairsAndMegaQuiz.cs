@@ -32,16 +32,16 @@ namespace WebService
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
-                WebService.DBAccess.DBHelper DBHelper = new WebService.DBAccess.DBHelper();
+                WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
                 JavaScriptSerializer js;
                 if (strKey == "Zenritix")
                 {
-                    DBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    DBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
                     string ProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
                     
-                    DataTable dt = DBHelper.FillTable("Exec [uspUserPair] @OpType = 'GetRequestedUser', @UserId1=" + UserId + "");
+                    DataTable dt = objDBHelper.FillTable("Exec [uspUserPair] @OpType = 'GetRequestedUser', @UserId1=" + UserId + "");
 
                     if (dt != null && dt.Rows.Count > 0)
                     {
@@ -50,12 +50,12 @@ namespace WebService
                         {
                             List<PairUser> pairUser = new List<PairUser>();
 
-                            DataTable dt1 = DBHelper.FillTable("Select UserId From tblUser_Pair_User Where UserPairId = " + Convert.ToInt32(dt.Rows[i]["UserPairId"]) + "");
+                            DataTable dt1 = objDBHelper.FillTable("Select UserId From tblUser_Pair_User Where UserPairId = " + Convert.ToInt32(dt.Rows[i]["UserPairId"]) + "");
                             if (dt1 != null && dt1.Rows.Count > 0)
                             {
                                 for (int j = 0; j < dt1.Rows.Count; j++)
                                 {
-                                    DataTable dt2 = DBHelper.FillTable("exec uspUser @Optype='S', @UserId=" + dt1.Rows[j]["UserId"] + "");
+                                    DataTable dt2 = objDBHelper.FillTable("exec uspUser @Optype='S', @UserId=" + dt1.Rows[j]["UserId"] + "");
                                     if (dt2 != null && dt2.Rows.Count > 0)
                                     {
                                         pairUser.Add(new PairUser()
@@ -178,17 +178,17 @@ namespace WebService
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
-                WebService.DBAccess.DBHelper DBHelper = new WebService.DBAccess.DBHelper();
+                WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
                 JavaScriptSerializer js;
                 if (strKey == "Zenritix")
                 {
-                    DBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    DBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
                     string ProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
 
                     string SafeSearch = (Search ?? "").Replace("'", "''''");
-                    DataTable dt = DBHelper.FillTable("Exec [uspUserPairSearch] @OpType = 'SAll', @SearchBy= 'PairName like ''" + SafeSearch + "%'''");
+                    DataTable dt = objDBHelper.FillTable("Exec [uspUserPairSearch] @OpType = 'SAll', @SearchBy= 'PairName like ''" + SafeSearch + "%'''");
 
                     if (dt != null && dt.Rows.Count > 0)
                     {
@@ -197,12 +197,12 @@ namespace WebService
                         {
                             List<PairUser> pairUser = new List<PairUser>();
 
-                            DataTable dt1 = DBHelper.FillTable("Select UserId From tblUser_Pair_User Where UserPairId = " + Convert.ToInt32(dt.Rows[i]["UserPairId"]) + "");
+                            DataTable dt1 = objDBHelper.FillTable("Select UserId From tblUser_Pair_User Where UserPairId = " + Convert.ToInt32(dt.Rows[i]["UserPairId"]) + "");
                             if (dt1 != null && dt1.Rows.Count > 0)
                             {
                                 for (int j = 0; j < dt1.Rows.Count; j++)
                                 {
-                                    DataTable dt2 = DBHelper.FillTable("exec uspUser @Optype='S', @UserId=" + dt1.Rows[j]["UserId"] + "");
+                                    DataTable dt2 = objDBHelper.FillTable("exec uspUser @Optype='S', @UserId=" + dt1.Rows[j]["UserId"] + "");
                                     if (dt2 != null && dt2.Rows.Count > 0)
                                     {
                                         pairUser.Add(new PairUser()
@@ -320,24 +320,24 @@ namespace WebService
         {
             string strJson = string.Empty;
             bool IsRecordFound = false;
-            MegaQuiz objModelList = new MegaQuiz();
+            MegaQuiz objMegaQuiz = new MegaQuiz();
             DataConfirmation objConfirmationList = new DataConfirmation();
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
-                WebService.DBAccess.DBHelper DBHelper = new WebService.DBAccess.DBHelper();
+                WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
                 JavaScriptSerializer js;
                 if (strKey == "Zenritix")
                 {
-                    DBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    DBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
                     IsRecordFound = true;
 
                     List<UpcomingMegaQuiz> UpcomingMegaQuiz = new List<UpcomingMegaQuiz>();
                     List<UpcomingMegaQuiz> CompletedMegaQuiz = new List<UpcomingMegaQuiz>();
 
-                    DataTable dt = DBHelper.FillTable("Exec uspMegaQuizSearch @SearchBy='DATEPART( Year, DATEADD( Year, DATEPART( Year, GETDATE()) - DATEPART( Year, StartDate), StartDate))= DATEPART(Year, GETDATE()) and Category = " + Category + " and IsCompleted <> 1 and QuizType=" + QuizType + "'");
+                    DataTable dt = objDBHelper.FillTable("Exec uspMegaQuizSearch @SearchBy='DATEPART( Year, DATEADD( Year, DATEPART( Year, GETDATE()) - DATEPART( Year, StartDate), StartDate))= DATEPART(Year, GETDATE()) and Category = " + Category + " and IsCompleted <> 1 and QuizType=" + QuizType + "'");
 
                     if (dt != null && dt.Rows.Count > 0)
                     {
@@ -362,7 +362,7 @@ namespace WebService
                         }
                     }
 
-                    DataTable dt1 = DBHelper.FillTable("Exec uspMegaQuizSearch @SearchBy='Category=" + Category + " and IsCompleted=1'");
+                    DataTable dt1 = objDBHelper.FillTable("Exec uspMegaQuizSearch @SearchBy='Category=" + Category + " and IsCompleted=1'");
                     if (dt1 != null && dt1.Rows.Count > 0)
                     {
                         for (int i = 0; i < dt1.Rows.Count; i++)
@@ -385,9 +385,9 @@ namespace WebService
                             });
                         }
                     }
-                    objModelList.Category = Category;
-                    objModelList.UpcomingMegaQuiz = UpcomingMegaQuiz;
-                    objModelList.CompletedMegaQuiz = CompletedMegaQuiz;
+                    objMegaQuiz.Category = Category;
+                    objMegaQuiz.UpcomingMegaQuiz = UpcomingMegaQuiz;
+                    objMegaQuiz.CompletedMegaQuiz = CompletedMegaQuiz;
 
                 }
 
@@ -398,7 +398,7 @@ namespace WebService
                     objConfirmationList.IsError = false;
                     objConfirmationList.ErrorNumber = 0;
                     objConfirmationList.Error = string.Empty;
-                    objConfirmationList.DataConfirm_DataObject = objModelList;
+                    objConfirmationList.DataConfirm_DataObject = objMegaQuiz;
                     strJson = js.Serialize(objConfirmationList);
                 }
                 else
@@ -458,14 +458,14 @@ namespace WebService
             try
             {
                 string strKey = GeneralClass.Decrypt(AuthKey);
-                WebService.DBAccess.DBHelper DBHelper = new WebService.DBAccess.DBHelper();
+                WebService.DBAccess.DBHelper objDBHelper = new WebService.DBAccess.DBHelper();
                 JavaScriptSerializer js;
                 if (strKey == "Zenritix")
                 {
-                    DBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    DBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable dt = DBHelper.FillTable("Exec uspMegaQuizWinnerSearch @SearchBy='MegaQuizId = " + MegaQuizId + "'");
+                    DataTable dt = objDBHelper.FillTable("Exec uspMegaQuizWinnerSearch @SearchBy='MegaQuizId = " + MegaQuizId + "'");
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         IsRecordFound = true;

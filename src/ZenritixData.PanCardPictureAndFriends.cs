@@ -238,11 +238,11 @@ namespace WebService
                         _objDB.ConnectionString = System.Configuration.ConfigurationManager.AppSettings["Conn"].ToString();
                         _objDB.ProviderName = System.Configuration.ConfigurationManager.AppSettings["Provider"].ToString();
 
-                        byte[] UserPANCardImagesData = Convert.FromBase64String(ProfilePic);
+                        byte[] UserProfilePicData = Convert.FromBase64String(ProfilePic);
 
                         UserProfilePath = Server.MapPath(".") + "/UserProfilePics/" + UserId.ToString() + ".png";
 
-                        profilePicIsCreated = ConvertBinaryToFile(UserProfilePath, UserPANCardImagesData, ref ErrorString);
+                        profilePicIsCreated = ConvertBinaryToFile(UserProfilePath, UserProfilePicData, ref ErrorString);
                         if (profilePicIsCreated)
                         {
                             UserProfilePath = "http://media.example/backend/webservice/UserProfilePics/" + UserId.ToString() + ".png";

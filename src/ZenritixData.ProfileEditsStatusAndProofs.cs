@@ -561,9 +561,9 @@ namespace WebService
                     bool IsSaved = false;
                     if (!string.IsNullOrEmpty(FrontImage))
                     {
-                        byte[] bytes2 = Convert.FromBase64String(FrontImage);
+                        byte[] imageBytes = Convert.FromBase64String(FrontImage);
                         IMGPATH = Server.MapPath(".") + "/UserProofImage/Front/" + "Front_" + ProofId.ToString() + "_" + UserId.ToString() + ".png";
-                        IsSaved = ConvertBinaryToFile(IMGPATH, bytes2, ref ErrorMessage);
+                        IsSaved = ConvertBinaryToFile(IMGPATH, imageBytes, ref ErrorMessage);
                         if (IsSaved)
                         {
                             IMGPATH = "http://portal.example/backend/webservice/UserProofImage/Front/" + "Front_" + ProofId.ToString() + "_" + UserId.ToString() + ".png";
@@ -575,9 +575,9 @@ namespace WebService
 
                     if (!string.IsNullOrEmpty(BackImage))
                     {
-                        byte[] bytes2 = Convert.FromBase64String(BackImage);
+                        byte[] imageBytes = Convert.FromBase64String(BackImage);
                         IMGPATHBack = Server.MapPath(".") + "/UserProofImage/Back/" + "Back_" + ProofId.ToString() + "_" + UserId.ToString() + ".png";
-                        IsSaved = ConvertBinaryToFile(IMGPATHBack, bytes2, ref ErrorMessage);
+                        IsSaved = ConvertBinaryToFile(IMGPATHBack, imageBytes, ref ErrorMessage);
                         if (IsSaved)
                         {
                             IMGPATHBack = "http://portal.example/backend/webservice/UserProofImage/Back/" + "Back_" + ProofId.ToString() + "_" + UserId.ToString() + ".png";

@@ -28,7 +28,7 @@ namespace WebService
         {
             string JsonString = string.Empty;
             bool IsRecord = false;
-            List<QuizType> objStateLst = new List<QuizType>();
+            List<QuizType> objQuizTypes = new List<QuizType>();
             DataConfirmation objDataConfirm = new DataConfirmation();
             try
             {
@@ -47,7 +47,7 @@ namespace WebService
                     for (int Cnt = 0; Cnt < Result.Rows.Count; Cnt++)
                     {
                         IsRecord = true;
-                        objStateLst.Add(new QuizType
+                        objQuizTypes.Add(new QuizType
                         {
                             DataId = Convert.ToInt32(Result.Rows[Cnt]["QuizTypeId"]),
                             QuizTypeId = Convert.ToInt32(Result.Rows[Cnt]["QuizTypeId"]),
@@ -65,7 +65,7 @@ namespace WebService
                     objDataConfirm.IsError = false;
                     objDataConfirm.ErrorNumber = 0;
                     objDataConfirm.Error = string.Empty;
-                    objDataConfirm.DataConfirm_DataObject = objStateLst;
+                    objDataConfirm.DataConfirm_DataObject = objQuizTypes;
                     JsonString = js.Serialize(objDataConfirm);
                 }
                 else
@@ -119,7 +119,7 @@ namespace WebService
             string sDefaultProfile = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             string JsonString = string.Empty;
             bool IsRecord = false;
-            User objStateLst = new User();
+            User objUser = new User();
             DataConfirmation objDataConfirm = new DataConfirmation();
             try
             {
@@ -138,86 +138,86 @@ namespace WebService
                     {
                         IsRecord = true;
 
-                        objStateLst.DataId = Convert.ToInt32(Result.Rows[0]["UserId"]);
-                        objStateLst.UserId = Convert.ToInt32(Result.Rows[0]["UserId"]);
-                        objStateLst.UserName = Convert.ToString(Result.Rows[0]["UserName"]);
-                        objStateLst.EmailId = Convert.ToString(Result.Rows[0]["EmailId"]);
-                        objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[0]["Password"].ToString());
-                        objStateLst.BirthDate = Convert.ToString(Result.Rows[0]["BirthDate"]);
-                        objStateLst.Gender = Convert.ToString(Result.Rows[0]["Gender"]);
-                        objStateLst.UserType = Convert.ToString(Result.Rows[0]["UserType"]);
-                        objStateLst.AcTokenId = Convert.ToString(Result.Rows[0]["AcTokenId"]);
-                        objStateLst.RegisteredBy = Convert.ToString(Result.Rows[0]["RegisteredBy"]);
-                        objStateLst.ReferralCode = Convert.ToString(Result.Rows[0]["ReferralCode"]);
-                        objStateLst.ReferralUserId = Convert.ToInt64(Result.Rows[0]["ReferralUserId"]);
-                        objStateLst.IsCredited = Convert.ToInt32(Result.Rows[0]["IsCredited"]);
-                        objStateLst.WalletAmount = Convert.ToDecimal(Result.Rows[0]["WalletAmount"]);
-                        objStateLst.CreditAmount = Convert.ToDecimal(Result.Rows[0]["CreditAmount"]);
-                        objStateLst.MobileNo = Convert.ToString(Result.Rows[0]["MobileNo"]);
-                        objStateLst.OTP = Convert.ToString(Result.Rows[0]["OTP"]);
-                        objStateLst.IsOTPVerified = Convert.ToInt32(Result.Rows[0]["IsOTPVerified"]);
-                        objStateLst.IsEmailVerified = Convert.ToInt32(Result.Rows[0]["IsEmailVerified"]);
-                        objStateLst.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[0]["ProfilePic"])) ?
+                        objUser.DataId = Convert.ToInt32(Result.Rows[0]["UserId"]);
+                        objUser.UserId = Convert.ToInt32(Result.Rows[0]["UserId"]);
+                        objUser.UserName = Convert.ToString(Result.Rows[0]["UserName"]);
+                        objUser.EmailId = Convert.ToString(Result.Rows[0]["EmailId"]);
+                        objUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[0]["Password"].ToString());
+                        objUser.BirthDate = Convert.ToString(Result.Rows[0]["BirthDate"]);
+                        objUser.Gender = Convert.ToString(Result.Rows[0]["Gender"]);
+                        objUser.UserType = Convert.ToString(Result.Rows[0]["UserType"]);
+                        objUser.AcTokenId = Convert.ToString(Result.Rows[0]["AcTokenId"]);
+                        objUser.RegisteredBy = Convert.ToString(Result.Rows[0]["RegisteredBy"]);
+                        objUser.ReferralCode = Convert.ToString(Result.Rows[0]["ReferralCode"]);
+                        objUser.ReferralUserId = Convert.ToInt64(Result.Rows[0]["ReferralUserId"]);
+                        objUser.IsCredited = Convert.ToInt32(Result.Rows[0]["IsCredited"]);
+                        objUser.WalletAmount = Convert.ToDecimal(Result.Rows[0]["WalletAmount"]);
+                        objUser.CreditAmount = Convert.ToDecimal(Result.Rows[0]["CreditAmount"]);
+                        objUser.MobileNo = Convert.ToString(Result.Rows[0]["MobileNo"]);
+                        objUser.OTP = Convert.ToString(Result.Rows[0]["OTP"]);
+                        objUser.IsOTPVerified = Convert.ToInt32(Result.Rows[0]["IsOTPVerified"]);
+                        objUser.IsEmailVerified = Convert.ToInt32(Result.Rows[0]["IsEmailVerified"]);
+                        objUser.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[0]["ProfilePic"])) ?
                                                                         sDefaultProfile : Convert.ToString(Result.Rows[0]["ProfilePic"]);
-                        objStateLst.Address = Convert.ToString(Result.Rows[0]["Address"]);
-                        objStateLst.Country = Convert.ToString(Result.Rows[0]["Country Name"]);
-                        objStateLst.State = Convert.ToString(Result.Rows[0]["State Name"]);
-                        objStateLst.City = Convert.ToString(Result.Rows[0]["City Name"]);
-                        objStateLst.PANNoName = Convert.ToString(Result.Rows[0]["PANNoName"]);
-                        objStateLst.PANNoStateName = Convert.ToString(Result.Rows[0]["PANNoState Name"]);
-                        objStateLst.PANNo = Convert.ToString(Result.Rows[0]["PANNo"]);
-                        objStateLst.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[0]["PANCardImage"])) ?
+                        objUser.Address = Convert.ToString(Result.Rows[0]["Address"]);
+                        objUser.Country = Convert.ToString(Result.Rows[0]["Country Name"]);
+                        objUser.State = Convert.ToString(Result.Rows[0]["State Name"]);
+                        objUser.City = Convert.ToString(Result.Rows[0]["City Name"]);
+                        objUser.PANNoName = Convert.ToString(Result.Rows[0]["PANNoName"]);
+                        objUser.PANNoStateName = Convert.ToString(Result.Rows[0]["PANNoState Name"]);
+                        objUser.PANNo = Convert.ToString(Result.Rows[0]["PANNo"]);
+                        objUser.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[0]["PANCardImage"])) ?
                                                                                                 "" : Convert.ToString(Result.Rows[0]["PANCardImage"]);
-                        objStateLst.IsKYCVerified = Convert.ToInt32(Result.Rows[0]["IsKYCVerified"]);
-                        objStateLst.IsActive = Convert.ToInt32(Result.Rows[0]["IsActive"]);
-                        objStateLst.CreatedOn = Convert.ToString(Result.Rows[0]["CreatedOn"]);
-                        objStateLst.EndDate = Convert.ToString(Result.Rows[0]["EndDate"]);
-                        objStateLst.OnlineStatus = Convert.ToInt32(Result.Rows[0]["OnlineStatus"]);
-                        objStateLst.FriendsCount = Convert.ToInt32(Result.Rows[0]["FriendCount"]);
-                        objStateLst.PairsCount = Convert.ToInt32(Result.Rows[0]["PairCount"]);
-                        objStateLst.FriendsRights = Convert.ToInt32(Result.Rows[0]["FriendsRights"]);
-                        objStateLst.PairsRights = Convert.ToInt32(Result.Rows[0]["PairsRights"]);
-                        objStateLst.StasticsRights = Convert.ToInt32(Result.Rows[0]["StasticsRights"]);
-                        objStateLst.MusicSettings = Convert.ToInt32(Result.Rows[0]["MusicSettings"]);
-                        objStateLst.MicrophoneSettings = Convert.ToInt32(Result.Rows[0]["MicrophoneSettings"]);
-                        objStateLst.Message = "User SignIn Successfully";
-                        objStateLst.Statistics = new Statistics[0];
+                        objUser.IsKYCVerified = Convert.ToInt32(Result.Rows[0]["IsKYCVerified"]);
+                        objUser.IsActive = Convert.ToInt32(Result.Rows[0]["IsActive"]);
+                        objUser.CreatedOn = Convert.ToString(Result.Rows[0]["CreatedOn"]);
+                        objUser.EndDate = Convert.ToString(Result.Rows[0]["EndDate"]);
+                        objUser.OnlineStatus = Convert.ToInt32(Result.Rows[0]["OnlineStatus"]);
+                        objUser.FriendsCount = Convert.ToInt32(Result.Rows[0]["FriendCount"]);
+                        objUser.PairsCount = Convert.ToInt32(Result.Rows[0]["PairCount"]);
+                        objUser.FriendsRights = Convert.ToInt32(Result.Rows[0]["FriendsRights"]);
+                        objUser.PairsRights = Convert.ToInt32(Result.Rows[0]["PairsRights"]);
+                        objUser.StasticsRights = Convert.ToInt32(Result.Rows[0]["StasticsRights"]);
+                        objUser.MusicSettings = Convert.ToInt32(Result.Rows[0]["MusicSettings"]);
+                        objUser.MicrophoneSettings = Convert.ToInt32(Result.Rows[0]["MicrophoneSettings"]);
+                        objUser.Message = "User SignIn Successfully";
+                        objUser.Statistics = new Statistics[0];
 
                         DataTable objEdu = dbhelper.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(Result.Rows[0]["UserId"]) + "");
-                        objStateLst.Education = new Education[objEdu.Rows.Count];
+                        objUser.Education = new Education[objEdu.Rows.Count];
                         if (objEdu != null && objEdu.Rows.Count > 0)
                         {
                             for (int Cnt = 0; Cnt < objEdu.Rows.Count; Cnt++)
                             {
-                                Education objEns = new Education();
-                                objEns.DataId = Convert.ToInt32(objEdu.Rows[Cnt]["EducationId"]);
-                                objEns.EducationId = Convert.ToInt32(objEdu.Rows[Cnt]["EducationId"]);
-                                objEns.CollegeName = Convert.ToString(objEdu.Rows[Cnt]["CollegeName"]);
-                                objEns.Degree = Convert.ToString(objEdu.Rows[Cnt]["Degree"]);
-                                objEns.EndYear = Convert.ToString(objEdu.Rows[Cnt]["EndYear"]);
-                                objEns.StartYear = Convert.ToString(objEdu.Rows[Cnt]["StartYear"]);
-                                objStateLst.Education[Cnt] = objEns;
+                                Education objEducation = new Education();
+                                objEducation.DataId = Convert.ToInt32(objEdu.Rows[Cnt]["EducationId"]);
+                                objEducation.EducationId = Convert.ToInt32(objEdu.Rows[Cnt]["EducationId"]);
+                                objEducation.CollegeName = Convert.ToString(objEdu.Rows[Cnt]["CollegeName"]);
+                                objEducation.Degree = Convert.ToString(objEdu.Rows[Cnt]["Degree"]);
+                                objEducation.EndYear = Convert.ToString(objEdu.Rows[Cnt]["EndYear"]);
+                                objEducation.StartYear = Convert.ToString(objEdu.Rows[Cnt]["StartYear"]);
+                                objUser.Education[Cnt] = objEducation;
 
                             }
                         }
 
 
                         DataTable objExper = dbhelper.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(Result.Rows[0]["UserId"]) + "");
-                        objStateLst.Experience = new Experience[objExper.Rows.Count];
+                        objUser.Experience = new Experience[objExper.Rows.Count];
                         if (objExper != null && objExper.Rows.Count > 0)
                         {
                             for (int Cnt = 0; Cnt < objExper.Rows.Count; Cnt++)
                             {
-                                Experience objEns = new Experience();
-                                objEns.DataId = Convert.ToInt32(objExper.Rows[Cnt]["ExperienceId"]);
-                                objEns.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt]["ExperienceId"]);
-                                objEns.CompanyName = Convert.ToString(objExper.Rows[Cnt]["CompanyName"]);
-                                objEns.Location = Convert.ToString(objExper.Rows[Cnt]["Location"]);
-                                objEns.Position = Convert.ToString(objExper.Rows[Cnt]["Position"]);
-                                objEns.StartYear = Convert.ToString(objExper.Rows[Cnt]["StartYear"]);
-                                objEns.EndYear = Convert.ToString(objExper.Rows[Cnt]["EndYear"]);
-                                objEns.IsCurrent = Convert.ToString(objExper.Rows[Cnt]["IsCurrent"]);
-                                objStateLst.Experience[Cnt] = objEns;
+                                Experience objExperience = new Experience();
+                                objExperience.DataId = Convert.ToInt32(objExper.Rows[Cnt]["ExperienceId"]);
+                                objExperience.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt]["ExperienceId"]);
+                                objExperience.CompanyName = Convert.ToString(objExper.Rows[Cnt]["CompanyName"]);
+                                objExperience.Location = Convert.ToString(objExper.Rows[Cnt]["Location"]);
+                                objExperience.Position = Convert.ToString(objExper.Rows[Cnt]["Position"]);
+                                objExperience.StartYear = Convert.ToString(objExper.Rows[Cnt]["StartYear"]);
+                                objExperience.EndYear = Convert.ToString(objExper.Rows[Cnt]["EndYear"]);
+                                objExperience.IsCurrent = Convert.ToString(objExper.Rows[Cnt]["IsCurrent"]);
+                                objUser.Experience[Cnt] = objExperience;
 
                             }
                         }
@@ -231,7 +231,7 @@ namespace WebService
                     objDataConfirm.IsError = false;
                     objDataConfirm.ErrorNumber = 0;
                     objDataConfirm.Error = string.Empty;
-                    objDataConfirm.DataConfirm_DataObject = objStateLst;
+                    objDataConfirm.DataConfirm_DataObject = objUser;
                     JsonString = js.Serialize(objDataConfirm);
                 }
                 else
@@ -288,7 +288,7 @@ namespace WebService
         {
             string JsonString = string.Empty;
             bool IsRecord = false;
-            User objStateLst = new User();
+            User objUser = new User();
             DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
@@ -311,86 +311,86 @@ namespace WebService
                         {
                             IsRecord = true;
 
-                            objStateLst.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
-                            objStateLst.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
-                            objStateLst.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
-                            objStateLst.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
-                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
-                            objStateLst.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
-                            objStateLst.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
-                            objStateLst.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);
-                            objStateLst.AcTokenId = Convert.ToString(Result.Rows[Cnt]["AcTokenId"]);
-                            objStateLst.RegisteredBy = Convert.ToString(Result.Rows[Cnt]["RegisteredBy"]);
-                            objStateLst.ReferralCode = Convert.ToString(Result.Rows[Cnt]["ReferralCode"]);
-                            objStateLst.ReferralUserId = Convert.ToInt64(Result.Rows[Cnt]["ReferralUserId"]);
-                            objStateLst.IsCredited = Convert.ToInt32(Result.Rows[Cnt]["IsCredited"]);
-                            objStateLst.WalletAmount = Convert.ToDecimal(Result.Rows[Cnt]["WalletAmount"]);
-                            objStateLst.CreditAmount = Convert.ToDecimal(Result.Rows[Cnt]["CreditAmount"]);
-                            objStateLst.MobileNo = Convert.ToString(Result.Rows[Cnt]["MobileNo"]);
-                            objStateLst.OTP = string.Empty;
-                            objStateLst.IsOTPVerified = Convert.ToInt32(Result.Rows[Cnt]["IsOTPVerified"]);
-                            objStateLst.IsEmailVerified = Convert.ToInt32(Result.Rows[Cnt]["IsEmailVerified"]);
-                            objStateLst.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["ProfilePic"])) ?
+                            objUser.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
+                            objUser.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
+                            objUser.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
+                            objUser.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
+                            objUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
+                            objUser.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
+                            objUser.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
+                            objUser.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);
+                            objUser.AcTokenId = Convert.ToString(Result.Rows[Cnt]["AcTokenId"]);
+                            objUser.RegisteredBy = Convert.ToString(Result.Rows[Cnt]["RegisteredBy"]);
+                            objUser.ReferralCode = Convert.ToString(Result.Rows[Cnt]["ReferralCode"]);
+                            objUser.ReferralUserId = Convert.ToInt64(Result.Rows[Cnt]["ReferralUserId"]);
+                            objUser.IsCredited = Convert.ToInt32(Result.Rows[Cnt]["IsCredited"]);
+                            objUser.WalletAmount = Convert.ToDecimal(Result.Rows[Cnt]["WalletAmount"]);
+                            objUser.CreditAmount = Convert.ToDecimal(Result.Rows[Cnt]["CreditAmount"]);
+                            objUser.MobileNo = Convert.ToString(Result.Rows[Cnt]["MobileNo"]);
+                            objUser.OTP = string.Empty;
+                            objUser.IsOTPVerified = Convert.ToInt32(Result.Rows[Cnt]["IsOTPVerified"]);
+                            objUser.IsEmailVerified = Convert.ToInt32(Result.Rows[Cnt]["IsEmailVerified"]);
+                            objUser.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["ProfilePic"])) ?
                                                                         sDefaultProfile : Convert.ToString(Result.Rows[Cnt]["ProfilePic"]);
-                            objStateLst.Address = Convert.ToString(Result.Rows[Cnt]["Address"]);
-                            objStateLst.Country = Convert.ToString(Result.Rows[Cnt]["Country Name"]);
-                            objStateLst.State = Convert.ToString(Result.Rows[Cnt]["State Name"]);
-                            objStateLst.City = Convert.ToString(Result.Rows[Cnt]["City Name"]);
-                            objStateLst.PANNoName = Convert.ToString(Result.Rows[Cnt]["PANNoName"]);
-                            objStateLst.PANNoStateName = Convert.ToString(Result.Rows[Cnt]["PANNoState Name"]);
-                            objStateLst.PANNo = Convert.ToString(Result.Rows[Cnt]["PANNo"]);
-                            objStateLst.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["PANCardImage"])) ?
+                            objUser.Address = Convert.ToString(Result.Rows[Cnt]["Address"]);
+                            objUser.Country = Convert.ToString(Result.Rows[Cnt]["Country Name"]);
+                            objUser.State = Convert.ToString(Result.Rows[Cnt]["State Name"]);
+                            objUser.City = Convert.ToString(Result.Rows[Cnt]["City Name"]);
+                            objUser.PANNoName = Convert.ToString(Result.Rows[Cnt]["PANNoName"]);
+                            objUser.PANNoStateName = Convert.ToString(Result.Rows[Cnt]["PANNoState Name"]);
+                            objUser.PANNo = Convert.ToString(Result.Rows[Cnt]["PANNo"]);
+                            objUser.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["PANCardImage"])) ?
                                                                                                  "" : 
                                                                                                  Convert.ToString(Result.Rows[Cnt]["PANCardImage"]);
-                            objStateLst.IsKYCVerified = Convert.ToInt32(Result.Rows[Cnt]["IsKYCVerified"]);
-                            objStateLst.IsActive = Convert.ToInt32(Result.Rows[Cnt]["IsActive"]);
-                            objStateLst.CreatedOn = Convert.ToString(Result.Rows[Cnt]["CreatedOn"]);
-                            objStateLst.EndDate = Convert.ToString(Result.Rows[Cnt]["EndDate"]);
-                            objStateLst.OnlineStatus = Convert.ToInt32(Result.Rows[Cnt]["OnlineStatus"]);
-                            objStateLst.FriendsRights = Convert.ToInt32(Result.Rows[Cnt]["FriendsRights"]);
-                            objStateLst.PairsRights = Convert.ToInt32(Result.Rows[Cnt]["PairsRights"]);
-                            objStateLst.FriendsCount = Convert.ToInt32(Result.Rows[Cnt]["FriendCount"]);
-                            objStateLst.PairsCount = Convert.ToInt32(Result.Rows[Cnt]["PairCount"]);
-                            objStateLst.MusicSettings = Convert.ToInt32(Result.Rows[Cnt]["MusicSettings"]);
-                            objStateLst.MicrophoneSettings = Convert.ToInt32(Result.Rows[Cnt]["MicrophoneSettings"]);
-                            objStateLst.Message = "User Experience Added Successfully";
-                            objStateLst.Statistics = new Statistics[0];
+                            objUser.IsKYCVerified = Convert.ToInt32(Result.Rows[Cnt]["IsKYCVerified"]);
+                            objUser.IsActive = Convert.ToInt32(Result.Rows[Cnt]["IsActive"]);
+                            objUser.CreatedOn = Convert.ToString(Result.Rows[Cnt]["CreatedOn"]);
+                            objUser.EndDate = Convert.ToString(Result.Rows[Cnt]["EndDate"]);
+                            objUser.OnlineStatus = Convert.ToInt32(Result.Rows[Cnt]["OnlineStatus"]);
+                            objUser.FriendsRights = Convert.ToInt32(Result.Rows[Cnt]["FriendsRights"]);
+                            objUser.PairsRights = Convert.ToInt32(Result.Rows[Cnt]["PairsRights"]);
+                            objUser.FriendsCount = Convert.ToInt32(Result.Rows[Cnt]["FriendCount"]);
+                            objUser.PairsCount = Convert.ToInt32(Result.Rows[Cnt]["PairCount"]);
+                            objUser.MusicSettings = Convert.ToInt32(Result.Rows[Cnt]["MusicSettings"]);
+                            objUser.MicrophoneSettings = Convert.ToInt32(Result.Rows[Cnt]["MicrophoneSettings"]);
+                            objUser.Message = "User Experience Added Successfully";
+                            objUser.Statistics = new Statistics[0];
 
                             DataTable objEdu = dbhelper.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(Result.Rows[Cnt]["UserId"]) + "");
-                            objStateLst.Education = new Education[objEdu.Rows.Count];
+                            objUser.Education = new Education[objEdu.Rows.Count];
                             if (objEdu != null && objEdu.Rows.Count > 0)
                             {
                                 for (int Cnt1 = 0; Cnt1 < objEdu.Rows.Count; Cnt1++)
                                 {
-                                    Education objEns = new Education();
-                                    objEns.DataId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
-                                    objEns.EducationId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
-                                    objEns.CollegeName = Convert.ToString(objEdu.Rows[Cnt1]["CollegeName"]);
-                                    objEns.Degree = Convert.ToString(objEdu.Rows[Cnt1]["Degree"]);
-                                    objEns.EndYear = Convert.ToString(objEdu.Rows[Cnt1]["EndYear"]);
-                                    objEns.StartYear = Convert.ToString(objEdu.Rows[Cnt1]["StartYear"]);
-                                    objStateLst.Education[Cnt1] = objEns;
+                                    Education objEducation = new Education();
+                                    objEducation.DataId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
+                                    objEducation.EducationId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
+                                    objEducation.CollegeName = Convert.ToString(objEdu.Rows[Cnt1]["CollegeName"]);
+                                    objEducation.Degree = Convert.ToString(objEdu.Rows[Cnt1]["Degree"]);
+                                    objEducation.EndYear = Convert.ToString(objEdu.Rows[Cnt1]["EndYear"]);
+                                    objEducation.StartYear = Convert.ToString(objEdu.Rows[Cnt1]["StartYear"]);
+                                    objUser.Education[Cnt1] = objEducation;
 
                                 }
                             }
 
 
                             DataTable objExper = dbhelper.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(Result.Rows[Cnt]["UserId"]) + "");
-                            objStateLst.Experience = new Experience[objExper.Rows.Count];
+                            objUser.Experience = new Experience[objExper.Rows.Count];
                             if (objExper != null && objExper.Rows.Count > 0)
                             {
                                 for (int Cnt1 = 0; Cnt1 < objExper.Rows.Count; Cnt1++)
                                 {
-                                    Experience objEns = new Experience();
-                                    objEns.DataId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
-                                    objEns.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
-                                    objEns.CompanyName = Convert.ToString(objExper.Rows[Cnt1]["CompanyName"]);
-                                    objEns.Location = Convert.ToString(objExper.Rows[Cnt1]["Location"]);
-                                    objEns.Position = Convert.ToString(objExper.Rows[Cnt1]["Position"]);
-                                    objEns.StartYear = Convert.ToString(objExper.Rows[Cnt1]["StartYear"]);
-                                    objEns.EndYear = Convert.ToString(objExper.Rows[Cnt1]["EndYear"]);
-                                    objEns.IsCurrent = Convert.ToString(objExper.Rows[Cnt1]["IsCurrent"]);
-                                    objStateLst.Experience[Cnt1] = objEns;
+                                    Experience objExperience = new Experience();
+                                    objExperience.DataId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
+                                    objExperience.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
+                                    objExperience.CompanyName = Convert.ToString(objExper.Rows[Cnt1]["CompanyName"]);
+                                    objExperience.Location = Convert.ToString(objExper.Rows[Cnt1]["Location"]);
+                                    objExperience.Position = Convert.ToString(objExper.Rows[Cnt1]["Position"]);
+                                    objExperience.StartYear = Convert.ToString(objExper.Rows[Cnt1]["StartYear"]);
+                                    objExperience.EndYear = Convert.ToString(objExper.Rows[Cnt1]["EndYear"]);
+                                    objExperience.IsCurrent = Convert.ToString(objExper.Rows[Cnt1]["IsCurrent"]);
+                                    objUser.Experience[Cnt1] = objExperience;
 
                                 }
                             }
@@ -399,7 +399,7 @@ namespace WebService
                             objDataConfirm.IsError = false;
                             objDataConfirm.ErrorNumber = 0;
                             objDataConfirm.Error = string.Empty;
-                            objDataConfirm.DataConfirm_DataObject = objStateLst;
+                            objDataConfirm.DataConfirm_DataObject = objUser;
                         }
                     }
                 }
@@ -450,7 +450,7 @@ namespace WebService
         {
             string JsonString = string.Empty;
             bool IsRecord = false;
-            User objStateLst = new User();
+            User objUser = new User();
             DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
@@ -480,87 +480,87 @@ namespace WebService
                         {
                             IsRecord = true;
 
-                            objStateLst.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
-                            objStateLst.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
-                            objStateLst.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
-                            objStateLst.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
-                            objStateLst.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
-                            objStateLst.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
-                            objStateLst.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
-                            objStateLst.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);
-                            objStateLst.AcTokenId = Convert.ToString(Result.Rows[Cnt]["AcTokenId"]);
-                            objStateLst.RegisteredBy = Convert.ToString(Result.Rows[Cnt]["RegisteredBy"]);
-                            objStateLst.ReferralCode = Convert.ToString(Result.Rows[Cnt]["ReferralCode"]);
-                            objStateLst.ReferralUserId = Convert.ToInt64(Result.Rows[Cnt]["ReferralUserId"]);
-                            objStateLst.IsCredited = Convert.ToInt32(Result.Rows[Cnt]["IsCredited"]);
-                            objStateLst.WalletAmount = Convert.ToDecimal(Result.Rows[Cnt]["WalletAmount"]);
-                            objStateLst.CreditAmount = Convert.ToDecimal(Result.Rows[Cnt]["CreditAmount"]);
-                            objStateLst.MobileNo = Convert.ToString(Result.Rows[Cnt]["MobileNo"]);
-                            objStateLst.OTP = Convert.ToString(Result.Rows[Cnt]["OTP"]);
-                            objStateLst.IsOTPVerified = Convert.ToInt32(Result.Rows[Cnt]["IsOTPVerified"]);
-                            objStateLst.IsEmailVerified = Convert.ToInt32(Result.Rows[Cnt]["IsEmailVerified"]);
-                            objStateLst.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["ProfilePic"])) ?
+                            objUser.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
+                            objUser.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
+                            objUser.UserName = Convert.ToString(Result.Rows[Cnt]["UserName"]);
+                            objUser.EmailId = Convert.ToString(Result.Rows[Cnt]["EmailId"]);
+                            objUser.Password = Zenritix.BusinessAccess.GlobalFunctions.Decrypt(Result.Rows[Cnt]["Password"].ToString());
+                            objUser.BirthDate = Convert.ToString(Result.Rows[Cnt]["BirthDate"]);
+                            objUser.Gender = Convert.ToString(Result.Rows[Cnt]["Gender"]);
+                            objUser.UserType = Convert.ToString(Result.Rows[Cnt]["UserType"]);
+                            objUser.AcTokenId = Convert.ToString(Result.Rows[Cnt]["AcTokenId"]);
+                            objUser.RegisteredBy = Convert.ToString(Result.Rows[Cnt]["RegisteredBy"]);
+                            objUser.ReferralCode = Convert.ToString(Result.Rows[Cnt]["ReferralCode"]);
+                            objUser.ReferralUserId = Convert.ToInt64(Result.Rows[Cnt]["ReferralUserId"]);
+                            objUser.IsCredited = Convert.ToInt32(Result.Rows[Cnt]["IsCredited"]);
+                            objUser.WalletAmount = Convert.ToDecimal(Result.Rows[Cnt]["WalletAmount"]);
+                            objUser.CreditAmount = Convert.ToDecimal(Result.Rows[Cnt]["CreditAmount"]);
+                            objUser.MobileNo = Convert.ToString(Result.Rows[Cnt]["MobileNo"]);
+                            objUser.OTP = Convert.ToString(Result.Rows[Cnt]["OTP"]);
+                            objUser.IsOTPVerified = Convert.ToInt32(Result.Rows[Cnt]["IsOTPVerified"]);
+                            objUser.IsEmailVerified = Convert.ToInt32(Result.Rows[Cnt]["IsEmailVerified"]);
+                            objUser.ProfilePic = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["ProfilePic"])) ?
                                                                         sDefaultProfile : Convert.ToString(Result.Rows[Cnt]["ProfilePic"]);
-                            objStateLst.Address = Convert.ToString(Result.Rows[Cnt]["Address"]);
-                            objStateLst.Country = Convert.ToString(Result.Rows[Cnt]["Country Name"]);
-                            objStateLst.State = Convert.ToString(Result.Rows[Cnt]["State Name"]);
-                            objStateLst.City = Convert.ToString(Result.Rows[Cnt]["City Name"]);
-                            objStateLst.PANNoName = Convert.ToString(Result.Rows[Cnt]["PANNoName"]);
-                            objStateLst.PANNoStateName = Convert.ToString(Result.Rows[Cnt]["PANNoState Name"]);
-                            objStateLst.PANNo = Convert.ToString(Result.Rows[Cnt]["PANNo"]);
-                            objStateLst.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["PANCardImage"])) ?
+                            objUser.Address = Convert.ToString(Result.Rows[Cnt]["Address"]);
+                            objUser.Country = Convert.ToString(Result.Rows[Cnt]["Country Name"]);
+                            objUser.State = Convert.ToString(Result.Rows[Cnt]["State Name"]);
+                            objUser.City = Convert.ToString(Result.Rows[Cnt]["City Name"]);
+                            objUser.PANNoName = Convert.ToString(Result.Rows[Cnt]["PANNoName"]);
+                            objUser.PANNoStateName = Convert.ToString(Result.Rows[Cnt]["PANNoState Name"]);
+                            objUser.PANNo = Convert.ToString(Result.Rows[Cnt]["PANNo"]);
+                            objUser.PANCardImage = string.IsNullOrEmpty(Convert.ToString(Result.Rows[Cnt]["PANCardImage"])) ?
                                                                                                  "" : 
                                                                                                  Convert.ToString(Result.Rows[Cnt]["PANCardImage"]);
-                            objStateLst.IsKYCVerified = Convert.ToInt32(Result.Rows[Cnt]["IsKYCVerified"]);
-                            objStateLst.IsActive = Convert.ToInt32(Result.Rows[Cnt]["IsActive"]);
-                            objStateLst.CreatedOn = Convert.ToString(Result.Rows[Cnt]["CreatedOn"]);
-                            objStateLst.EndDate = Convert.ToString(Result.Rows[Cnt]["EndDate"]);
-                            objStateLst.OnlineStatus = Convert.ToInt32(Result.Rows[Cnt]["OnlineStatus"]);
-                            objStateLst.FriendsRights = Convert.ToInt32(Result.Rows[Cnt]["FriendsRights"]);
-                            objStateLst.PairsRights = Convert.ToInt32(Result.Rows[Cnt]["PairsRights"]);
-                            objStateLst.StasticsRights = Convert.ToInt32(Result.Rows[Cnt]["StasticsRights"]);
-                            objStateLst.FriendsCount = Convert.ToInt32(Result.Rows[Cnt]["FriendCount"]);
-                            objStateLst.PairsCount = Convert.ToInt32(Result.Rows[Cnt]["PairCount"]);
-                            objStateLst.MusicSettings = Convert.ToInt32(Result.Rows[Cnt]["MusicSettings"]);
-                            objStateLst.MicrophoneSettings = Convert.ToInt32(Result.Rows[Cnt]["MicrophoneSettings"]);
-                            objStateLst.Message = "User Experience Added Successfully";
-                            objStateLst.Statistics = new Statistics[0];
+                            objUser.IsKYCVerified = Convert.ToInt32(Result.Rows[Cnt]["IsKYCVerified"]);
+                            objUser.IsActive = Convert.ToInt32(Result.Rows[Cnt]["IsActive"]);
+                            objUser.CreatedOn = Convert.ToString(Result.Rows[Cnt]["CreatedOn"]);
+                            objUser.EndDate = Convert.ToString(Result.Rows[Cnt]["EndDate"]);
+                            objUser.OnlineStatus = Convert.ToInt32(Result.Rows[Cnt]["OnlineStatus"]);
+                            objUser.FriendsRights = Convert.ToInt32(Result.Rows[Cnt]["FriendsRights"]);
+                            objUser.PairsRights = Convert.ToInt32(Result.Rows[Cnt]["PairsRights"]);
+                            objUser.StasticsRights = Convert.ToInt32(Result.Rows[Cnt]["StasticsRights"]);
+                            objUser.FriendsCount = Convert.ToInt32(Result.Rows[Cnt]["FriendCount"]);
+                            objUser.PairsCount = Convert.ToInt32(Result.Rows[Cnt]["PairCount"]);
+                            objUser.MusicSettings = Convert.ToInt32(Result.Rows[Cnt]["MusicSettings"]);
+                            objUser.MicrophoneSettings = Convert.ToInt32(Result.Rows[Cnt]["MicrophoneSettings"]);
+                            objUser.Message = "User Experience Added Successfully";
+                            objUser.Statistics = new Statistics[0];
 
                             DataTable objEdu = dbhelper.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(Result.Rows[Cnt]["UserId"]) + "");
-                            objStateLst.Education = new Education[objEdu.Rows.Count];
+                            objUser.Education = new Education[objEdu.Rows.Count];
                             if (objEdu != null && objEdu.Rows.Count > 0)
                             {
                                 for (int Cnt1 = 0; Cnt1 < objEdu.Rows.Count; Cnt1++)
                                 {
-                                    Education objEns = new Education();
-                                    objEns.DataId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
-                                    objEns.EducationId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
-                                    objEns.CollegeName = Convert.ToString(objEdu.Rows[Cnt1]["CollegeName"]);
-                                    objEns.Degree = Convert.ToString(objEdu.Rows[Cnt1]["Degree"]);
-                                    objEns.EndYear = Convert.ToString(objEdu.Rows[Cnt1]["EndYear"]);
-                                    objEns.StartYear = Convert.ToString(objEdu.Rows[Cnt1]["StartYear"]);
-                                    objStateLst.Education[Cnt1] = objEns;
+                                    Education objEducation = new Education();
+                                    objEducation.DataId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
+                                    objEducation.EducationId = Convert.ToInt32(objEdu.Rows[Cnt1]["EducationId"]);
+                                    objEducation.CollegeName = Convert.ToString(objEdu.Rows[Cnt1]["CollegeName"]);
+                                    objEducation.Degree = Convert.ToString(objEdu.Rows[Cnt1]["Degree"]);
+                                    objEducation.EndYear = Convert.ToString(objEdu.Rows[Cnt1]["EndYear"]);
+                                    objEducation.StartYear = Convert.ToString(objEdu.Rows[Cnt1]["StartYear"]);
+                                    objUser.Education[Cnt1] = objEducation;
 
                                 }
                             }
 
 
                             DataTable objExper = dbhelper.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(Result.Rows[Cnt]["UserId"]) + "");
-                            objStateLst.Experience = new Experience[objExper.Rows.Count];
+                            objUser.Experience = new Experience[objExper.Rows.Count];
                             if (objExper != null && objExper.Rows.Count > 0)
                             {
                                 for (int Cnt1 = 0; Cnt1 < objExper.Rows.Count; Cnt1++)
                                 {
-                                    Experience objEns = new Experience();
-                                    objEns.DataId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
-                                    objEns.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
-                                    objEns.CompanyName = Convert.ToString(objExper.Rows[Cnt1]["CompanyName"]);
-                                    objEns.Location = Convert.ToString(objExper.Rows[Cnt1]["Location"]);
-                                    objEns.Position = Convert.ToString(objExper.Rows[Cnt1]["Position"]);
-                                    objEns.StartYear = Convert.ToString(objExper.Rows[Cnt1]["StartYear"]);
-                                    objEns.EndYear = Convert.ToString(objExper.Rows[Cnt1]["EndYear"]);
-                                    objEns.IsCurrent = Convert.ToString(objExper.Rows[Cnt1]["IsCurrent"]);
-                                    objStateLst.Experience[Cnt1] = objEns;
+                                    Experience objExperience = new Experience();
+                                    objExperience.DataId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
+                                    objExperience.ExperienceId = Convert.ToInt32(objExper.Rows[Cnt1]["ExperienceId"]);
+                                    objExperience.CompanyName = Convert.ToString(objExper.Rows[Cnt1]["CompanyName"]);
+                                    objExperience.Location = Convert.ToString(objExper.Rows[Cnt1]["Location"]);
+                                    objExperience.Position = Convert.ToString(objExper.Rows[Cnt1]["Position"]);
+                                    objExperience.StartYear = Convert.ToString(objExper.Rows[Cnt1]["StartYear"]);
+                                    objExperience.EndYear = Convert.ToString(objExper.Rows[Cnt1]["EndYear"]);
+                                    objExperience.IsCurrent = Convert.ToString(objExper.Rows[Cnt1]["IsCurrent"]);
+                                    objUser.Experience[Cnt1] = objExperience;
 
                                 }
                             }
@@ -569,7 +569,7 @@ namespace WebService
                             objDataConfirm.IsError = false;
                             objDataConfirm.ErrorNumber = 0;
                             objDataConfirm.Error = string.Empty;
-                            objDataConfirm.DataConfirm_DataObject = objStateLst;
+                            objDataConfirm.DataConfirm_DataObject = objUser;
                         }
                     }
                 }

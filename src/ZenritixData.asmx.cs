@@ -31,10 +31,10 @@ namespace WebService
 
                 if (strDecryptConst == "Zenritix")
                 {
-                    DBHelper kh = new DBHelper();
-                    kh.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    kh.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    DataTable dt = kh.FillTable("Exec [uspGetUser] @OpType = 'OTP', @MobileNo = '" + (MobileNo ?? "").Replace("'", "''") + "', @SignUpUserId = " + UserId + "");
+                    DBHelper objDB = new DBHelper();
+                    objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    DataTable dt = objDB.FillTable("Exec [uspGetUser] @OpType = 'OTP', @MobileNo = '" + (MobileNo ?? "").Replace("'", "''") + "', @SignUpUserId = " + UserId + "");
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         blResult = true;
@@ -81,7 +81,7 @@ namespace WebService
                         _kUser.Message = "OTP Send Successfully";
                         _kUser.Statistics = new Statistics[0];
                         //Education
-                        DataTable Dt_Education = kh.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + UserId + "");
+                        DataTable Dt_Education = objDB.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + UserId + "");
                         _kUser.Education = new Education[Dt_Education.Rows.Count];
                         if (Dt_Education != null)
                         {
@@ -102,7 +102,7 @@ namespace WebService
                         }
 
                         //Experience
-                        DataTable Dt_Experience = kh.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + UserId + "");
+                        DataTable Dt_Experience = objDB.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + UserId + "");
                         _kUser.Experience = new Experience[Dt_Experience.Rows.Count];
                         if (Dt_Experience != null)
                         {
@@ -190,12 +190,12 @@ namespace WebService
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
-                    DBHelper kh = new DBHelper();
-                    kh.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    kh.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    DBHelper objDB = new DBHelper();
+                    objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
                     string defaultpancard = "http://app.example/backend/webservice/DefaultPics/pancard.png";
                     string defaultprofilepic = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
-                    DataTable dt = kh.FillTable("Exec [uspGetUser] @OpType = 'VerifyOTP', @OTPVerify='" + (OTP ?? "").Replace("'", "''") + "', @SignUpUserId = " + UserId + "");
+                    DataTable dt = objDB.FillTable("Exec [uspGetUser] @OpType = 'VerifyOTP', @OTPVerify='" + (OTP ?? "").Replace("'", "''") + "', @SignUpUserId = " + UserId + "");
                     if (dt != null && dt.Rows.Count > 0)
                     {
                         blResult = true;
@@ -242,7 +242,7 @@ namespace WebService
                         _kUser.Message = "Verify OTP Successfully";
                         _kUser.Statistics = new Statistics[0];
                         //Education
-                        DataTable Dt_Education = kh.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + UserId + "");
+                        DataTable Dt_Education = objDB.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + UserId + "");
                         _kUser.Education = new Education[Dt_Education.Rows.Count];
                         if (Dt_Education != null)
                         {
@@ -263,7 +263,7 @@ namespace WebService
                         }
 
                         //Experience
-                        DataTable Dt_Experience = kh.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + UserId + "");
+                        DataTable Dt_Experience = objDB.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + UserId + "");
                         _kUser.Experience = new Experience[Dt_Experience.Rows.Count];
                         if (Dt_Experience != null)
                         {
@@ -352,14 +352,14 @@ namespace WebService
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
-                    DBHelper kh = new DBHelper();
-                    kh.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    kh.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    string sPath = System.Convert.ToString(kh.ExecuteScalar("Select EmailTemplate From tblEmailTemplate Where EmailTemplateType=2"));
+                    DBHelper objDB = new DBHelper();
+                    objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    string sPath = System.Convert.ToString(objDB.ExecuteScalar("Select EmailTemplate From tblEmailTemplate Where EmailTemplateType=2"));
                     sPath = sPath.Replace("@@verifylink@@", "http://www.app.example/emailverify.aspx?UserId=" + HtmlSerializer.ObjectToHTML(System.Convert.ToString(UserId)));
                     if (sPath != "")
                     {
-                        DataTable dt = kh.FillTable("Exec [uspEmailSchedule] @OpType = 'I', @EmailId='" + (EmailId ?? "").Replace("'", "''") + "', @EmailSubject ='Zenritix Email Verification', @EmailMessage='" + sPath.Replace("'", "''") + "', @EmailStatus=0");
+                        DataTable dt = objDB.FillTable("Exec [uspEmailSchedule] @OpType = 'I', @EmailId='" + (EmailId ?? "").Replace("'", "''") + "', @EmailSubject ='Zenritix Email Verification', @EmailMessage='" + sPath.Replace("'", "''") + "', @EmailStatus=0");
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             blResult = true;
@@ -433,11 +433,11 @@ namespace WebService
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
-                    DBHelper kh = new DBHelper();
-                    kh.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    kh.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    DBHelper objDB = new DBHelper();
+                    objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable dt = kh.FillTable("Exec [uspFAQ] @OpType = 'SAll'");
+                    DataTable dt = objDB.FillTable("Exec [uspFAQ] @OpType = 'SAll'");
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         blResult = true;
@@ -501,7 +501,7 @@ namespace WebService
         {
             bool blResult = false;
             string strResult = string.Empty;
-            List<Description> _kFAQList = new List<Description>();
+            List<Description> _kDescriptionList = new List<Description>();
             DataConfirmation _kDataConfirmation = new DataConfirmation();
 
             try
@@ -510,15 +510,15 @@ namespace WebService
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
-                    DBHelper kh = new DBHelper();
-                    kh.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
-                    kh.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
+                    DBHelper objDB = new DBHelper();
+                    objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
+                    objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable dt = kh.FillTable("Exec [uspCMS] @OpType = 'S', @CMSId= 2");
+                    DataTable dt = objDB.FillTable("Exec [uspCMS] @OpType = 'S', @CMSId= 2");
                     for (int i = 0; i < dt.Rows.Count; i++)
                     {
                         blResult = true;
-                        _kFAQList.Add(new Description() { DataId = Convert.ToInt32(dt.Rows[i]["CMSId"]), DescriptionId = Convert.ToInt32(dt.Rows[i]["CMSId"]), DescriptionName = Convert.ToString(dt.Rows[i]["CMSContent"]) });
+                        _kDescriptionList.Add(new Description() { DataId = Convert.ToInt32(dt.Rows[i]["CMSId"]), DescriptionId = Convert.ToInt32(dt.Rows[i]["CMSId"]), DescriptionName = Convert.ToString(dt.Rows[i]["CMSContent"]) });
                     }
                 }
                 JavaScriptSerializer serializer = new JavaScriptSerializer();
@@ -528,7 +528,7 @@ namespace WebService
                     _kDataConfirmation.IsError = false;
                     _kDataConfirmation.ErrorNumber = 0;
                     _kDataConfirmation.Error = string.Empty;
-                    _kDataConfirmation.DataConfirm_DataObject = _kFAQList;
+                    _kDataConfirmation.DataConfirm_DataObject = _kDescriptionList;
                     strResult = serializer.Serialize(_kDataConfirmation);
                 }
                 else
