@@ -243,7 +243,6 @@ namespace WebService
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-					string UserPanImageUrl = "http://app.example/backend/webservice/DefaultPics/pancard.png";
 					string UserProfilePicUrl = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
 
 					DataTable objDTIsExists = objDBHelper.FillTable("Exec [uspUserPair] @OpType = 'IsExists',@UserId1=" + UserId1 + ",@UserId2=" + UserId2 + "");
@@ -385,7 +384,6 @@ namespace WebService
 		public void AcceptPairRequest(string AuthKey, Int64 PairId)
 		{
 			string strRes = string.Empty;
-			bool IsErr = false;
 			PairDisplay objPair = new PairDisplay();
 			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
@@ -399,8 +397,6 @@ namespace WebService
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-					string UserPanImageUrl = "http://app.example/backend/webservice/DefaultPics/pancard.png";
-					string UserProfilePicUrl = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
 					
 					DataTable objDT = objDBHelper.FillTable("Exec [uspUserPair] @OpType = 'U', @UserPairId=" +PairId+ "");
 					if (objDT != null && objDT.Rows.Count > 0)
@@ -465,7 +461,6 @@ namespace WebService
 		public void GetPair(string AuthKey, Int64 UserId)
 		{
 			string strRes = string.Empty;
-			bool IsErr = false;
 			List<Pair> _List_Pair = new List<Pair>();
 			DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
@@ -479,7 +474,6 @@ namespace WebService
 					objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
 					objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-					string UserPanImageUrl = "http://app.example/backend/webservice/DefaultPics/pancard.png";
 					string UserProfilePicUrl = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
 					
 					DataTable objDT = objDBHelper.FillTable("Exec [uspUserPair] @OpType = 'S', @UserId1=" + UserId + "");

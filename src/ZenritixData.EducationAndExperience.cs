@@ -15,8 +15,6 @@ namespace WebService
         public void AddEducation(string AuthKey, long UserId, string CollegeName, string Degree, string StartYear, string EndYear)
         {
             string serializedResult = string.Empty;
-            bool Flag = false;
-            string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
@@ -33,7 +31,6 @@ namespace WebService
                     {
                         for (int x = 0; x < dtResultUser.Rows.Count; x++)
                         {
-                            Flag = true;
                             objUser.DataId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);
@@ -169,8 +166,6 @@ namespace WebService
         public void DeleteEducation(string AuthKey, long UserId, long UserEducationId)
         {
             string serializedResult = string.Empty;
-            bool Flag = false;
-            string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
@@ -187,7 +182,6 @@ namespace WebService
                     {
                         for (int x = 0; x < dtResultUser.Rows.Count; x++)
                         {
-                            Flag = true;
                             objUser.DataId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);
@@ -323,8 +317,6 @@ namespace WebService
         public void DeleteExperience(string AuthKey, long UserId, long UserExperienceId)
         {
             string serializedResult = string.Empty;
-            bool Flag = false;
-            string DefaultPANImage = "http://media.example/backend/webservice/DefaultPics/pancard.png";
             string DefaultProfilePic = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
             User objUser = new User();
             DataConfirmation objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
@@ -341,7 +333,6 @@ namespace WebService
                     {
                         for (int x = 0; x < dtResultUser.Rows.Count; x++)
                         {
-                            Flag = true;
                             objUser.DataId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserId = Convert.ToInt32(dtResultUser.Rows[x]["UserId"]);
                             objUser.UserName = Convert.ToString(dtResultUser.Rows[x]["UserName"]);

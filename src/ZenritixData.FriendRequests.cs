@@ -237,7 +237,6 @@ namespace WebService
         public void SearchFriend(string AuthKey, Int64 UserId, string SearchText)
         {
             string strFinalResult = string.Empty;
-            bool blnIsRecordFound = false;
             List<Friend> lstFriend = new List<Friend>();
 
             DataConfirmation JSONResult = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
@@ -268,7 +267,6 @@ namespace WebService
                                 lstAllEducation = new List<Education>();
                                 lstAllExperience = new List<Experience>();
 
-                                blnIsRecordFound = true;
 
                                 DataTable dtEducation = dbManager.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToInt32(dtResult.Rows[j]["UserFriendId"]));
 
@@ -423,7 +421,6 @@ namespace WebService
         public void GetRequestedUser(string AuthKey, Int64 UserId)
         {
             string strFinalResult = string.Empty;
-            bool blnIsRecordFound = false;
             List<Friend> lstFriend = new List<Friend>();
 
             DataConfirmation JSONResult = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
@@ -452,7 +449,6 @@ namespace WebService
                                 lstAllEducation = new List<Education>();
                                 lstAllExperience = new List<Experience>();
 
-                                blnIsRecordFound = true;
 
                                 DataTable dtEducation = dbManager.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToInt32(dtResult.Rows[j]["UserId"]) + "");
 

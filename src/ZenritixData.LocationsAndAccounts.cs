@@ -51,7 +51,6 @@ namespace WebService
 
             try
             {
-                String Key = GeneralClass.Encrypt("Zenritix");
                 String DKey = GeneralClass.Decrypt(AuthKey);
 
                 DBHelper objDB = new DBHelper();
@@ -142,7 +141,6 @@ namespace WebService
 
             try
             {
-                String Key = GeneralClass.Encrypt("Zenritix");
                 String DKey = GeneralClass.Decrypt(AuthKey);
 
                 DBHelper objDB = new DBHelper();
@@ -324,7 +322,6 @@ namespace WebService
             DataConfirmation objData = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string DefaultPanImageUrl = "http://zenritix.example/backend/webservice/DefaultPics/pancard.png";
                 string DefaultProfileImageUrl = "http://zenritix.example/backend/webservice/DefaultPics/profilepic.png";
 
                 String DecryptText = GeneralClass.Decrypt(AuthKey);

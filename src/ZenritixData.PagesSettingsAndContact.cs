@@ -39,8 +39,6 @@ namespace WebService
 
             try
             {
-                string strModificationKey = GeneralClass.Encrypt("Zenritix");
-
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
                 if (strAuthKey == "Zenritix")
@@ -145,8 +143,6 @@ namespace WebService
 
             try
             {
-                string strModificationKey = GeneralClass.Encrypt("Zenritix");
-
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
                 if (strAuthKey == "Zenritix")
@@ -252,8 +248,6 @@ namespace WebService
 
             try
             {
-                string strModificationKey = GeneralClass.Encrypt("Zenritix");
-
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
                 if (strAuthKey == "Zenritix")
@@ -359,8 +353,6 @@ namespace WebService
 
             try
             {
-                string strModificationKey = GeneralClass.Encrypt("Zenritix");
-
                 string strAuthKey = GeneralClass.Decrypt(AuthKey);
 
                 if (strAuthKey == "Zenritix")
@@ -370,7 +362,6 @@ namespace WebService
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    string defultPancard = "http://www.quizportal.example/backend/webservice/DefaultPics/pancard.png";
                     string defultProfilepic = "http://www.quizportal.example/backend/webservice/DefaultPics/profilepic.png";
 
                     string strdata = "Exec [uspGetUser] @OpType = 'Settings', @MusicSettings=" + MusicSettings + ", @Microphonesettings="+ MicrophoneSettings + ", @SignUpUserId=" + UserId + "";

@@ -420,7 +420,6 @@ namespace WebService
         public void GetUserFriend(string AuthKey, Int64 UserId)
         {
             string UserData = string.Empty;
-            bool IsData = false;
             List<Friend> _objData = new List<Friend>();
             DataConfirmation _objDataConfirmation = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
 
@@ -445,7 +444,6 @@ namespace WebService
                             List<Education> _objEducationMain = new List<Education>();
                             List<Experience> _objExperienceMain = new List<Experience>();
 
-                            IsData = true;
                             DataTable _objEducation = _objDB.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToInt32(_dt.Rows[j]["UserId"]) + "");
                             if (_objEducation != null && _objEducation.Rows.Count > 0)
                             {

@@ -32,7 +32,6 @@ namespace WebService
             DataConfirmation objDataConfirm = new DataConfirmation();
             try
             {
-                string str = GeneralClass.Encrypt("Zenritix");
                 string key = GeneralClass.Decrypt(AuthKey);
 
                 DBHelper dbhelper = new WebService.DBAccess.DBHelper();
@@ -287,12 +286,10 @@ namespace WebService
         public void GetRandomUser(string AuthKey, long UserId)
         {
             string JsonString = string.Empty;
-            bool IsRecord = false;
             User objUser = new User();
             DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string sDefaultPanPic = "http://media.example/backend/webservice/DefaultPics/pancard.png";
                 string sDefaultProfile = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
 
                 string key = GeneralClass.Decrypt(AuthKey);
@@ -309,7 +306,6 @@ namespace WebService
                     {
                         for (int Cnt = 0; Cnt < Result.Rows.Count; Cnt++)
                         {
-                            IsRecord = true;
 
                             objUser.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
                             objUser.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
@@ -449,12 +445,10 @@ namespace WebService
         public void AddExperience(string AuthKey, long UserId, string CompanyName, string Position, string Location, string StartYear, string EndYear, int IsCurrent)
         {
             string JsonString = string.Empty;
-            bool IsRecord = false;
             User objUser = new User();
             DataConfirmation objDataConfirm = new DataConfirmation { IsError = true, ErrorNumber = 999, Error = "No Record found." };
             try
             {
-                string sDefaultPanPic = "http://media.example/backend/webservice/DefaultPics/pancard.png";
                 string sDefaultProfile = "http://media.example/backend/webservice/DefaultPics/profilepic.png";
 
                 string key = GeneralClass.Decrypt(AuthKey);
@@ -478,7 +472,6 @@ namespace WebService
                     {
                         for (int Cnt = 0; Cnt < Result.Rows.Count; Cnt++)
                         {
-                            IsRecord = true;
 
                             objUser.DataId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);
                             objUser.UserId = Convert.ToInt32(Result.Rows[Cnt]["UserId"]);

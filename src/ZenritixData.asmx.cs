@@ -26,7 +26,6 @@ namespace WebService
             try
             {
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
-                string defaultpancard = "http://app.example/backend/webservice/DefaultPics/pancard.png";
                 string defaultprofilepic = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
 
                 if (strDecryptConst == "Zenritix")
@@ -193,7 +192,6 @@ namespace WebService
                     DBHelper objDB = new DBHelper();
                     objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    string defaultpancard = "http://app.example/backend/webservice/DefaultPics/pancard.png";
                     string defaultprofilepic = "http://app.example/backend/webservice/DefaultPics/profilepic.png";
                     DataTable dt = objDB.FillTable("Exec [uspGetUser] @OpType = 'VerifyOTP', @OTPVerify='" + (OTP ?? "").Replace("'", "''") + "', @SignUpUserId = " + UserId + "");
                     if (dt != null && dt.Rows.Count > 0)
@@ -429,7 +427,6 @@ namespace WebService
 
             try
             {
-                string strEncryptConst = GeneralClass.Encrypt("Zenritix");
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
@@ -506,7 +503,6 @@ namespace WebService
 
             try
             {
-                string strEncryptConst = GeneralClass.Encrypt("Zenritix");
                 string strDecryptConst = GeneralClass.Decrypt(AuthKey);
                 if (strDecryptConst == "Zenritix")
                 {
