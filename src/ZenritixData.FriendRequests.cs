@@ -205,11 +205,11 @@ namespace WebService
                 int intErrorNumber = 0; string strError = string.Empty;
                 if (ex.Message.StartsWith("50000|"))
                 {
-                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
+                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (intErrorNumber == 50000)
                     {
-                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
-                        strError = Convert.ToString(ex.Message.Split('|')[1].ToString());
+                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
+                        strError = Convert.ToString(ex.Message.Split('|')[1]);
                     }
                 }
                 else
@@ -387,11 +387,11 @@ namespace WebService
                 int intErrorNumber = 0; string strError = string.Empty;
                 if (ex.Message.StartsWith("50000|"))
                 {
-                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
+                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (intErrorNumber == 50000)
                     {
-                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
-                        strError = Convert.ToString(ex.Message.Split('|')[1].ToString());
+                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
+                        strError = Convert.ToString(ex.Message.Split('|')[1]);
                     }
                 }
                 else
@@ -569,11 +569,11 @@ namespace WebService
                 int intErrorNumber = 0; string strError = string.Empty;
                 if (ex.Message.StartsWith("50000|"))
                 {
-                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
+                    intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
                     if (intErrorNumber == 50000)
                     {
-                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0].ToString());
-                        strError = Convert.ToString(ex.Message.Split('|')[1].ToString());
+                        intErrorNumber = Convert.ToInt32(ex.Message.Split('|')[0]);
+                        strError = Convert.ToString(ex.Message.Split('|')[1]);
                     }
                 }
                 else

@@ -41,7 +41,7 @@ namespace WebService
                     ObjDBAccess.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     ObjDBAccess.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserExperience] @OpType = 'U', @UserId=" + UserId + ", @UserExperienceId=" + ExperienceId + ", @Location='"+ EscapeSql(Location) +"',@CompanyName='"+ EscapeSql(CompanyName) +"', @Position='"+ EscapeSql(Position) +"', @StartYear='"+ EscapeSql(StartYear) +"', @EndYear = '" + EscapeSql(EndYear) + "',@IsCurrent="+ IsCurrent +"" ?? "");
+                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserExperience] @OpType = 'U', @UserId=" + UserId + ", @UserExperienceId=" + ExperienceId + ", @Location='"+ EscapeSql(Location) +"',@CompanyName='"+ EscapeSql(CompanyName) +"', @Position='"+ EscapeSql(Position) +"', @StartYear='"+ EscapeSql(StartYear) +"', @EndYear = '" + EscapeSql(EndYear) + "',@IsCurrent="+ IsCurrent +"");
 
                     if (DTResults != null && DTResults.Rows.Count > 0)
                     {
@@ -99,7 +99,7 @@ namespace WebService
 
                             #region [ Education ]
 
-                            DataTable DTEducation = ObjDBAccess.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]) ?? "");
+                            DataTable DTEducation = ObjDBAccess.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]));
                             ObjUser.Education = new Education[DTEducation.Rows.Count];
 
                             if (DTEducation != null && DTEducation.Rows.Count > 0)
@@ -122,7 +122,7 @@ namespace WebService
 
                             #region [ Experience ]
 
-                            DataTable DTExperience = ObjDBAccess.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]) ?? "");
+                            DataTable DTExperience = ObjDBAccess.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]));
                             ObjUser.Experience = new Experience[DTExperience.Rows.Count];
 
                             if (DTExperience != null && DTExperience.Rows.Count > 0)
@@ -295,7 +295,7 @@ namespace WebService
 
                             #region [ Education ]
 
-                            DataTable DTEducation = ObjDBAccess.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]) ?? "");
+                            DataTable DTEducation = ObjDBAccess.FillTable("Exec uspUserEducation @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]));
                             ObjUser.Education = new Education[DTEducation.Rows.Count];
 
                             if (DTEducation != null && DTEducation.Rows.Count > 0)
@@ -318,7 +318,7 @@ namespace WebService
 
                             #region [ Experience ]
 
-                            DataTable DTExperience = ObjDBAccess.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]) ?? "");
+                            DataTable DTExperience = ObjDBAccess.FillTable("Exec uspUserExperience @Optype='S',@UserId=" + Convert.ToString(DTResults.Rows[i]["UserId"]));
                             ObjUser.Experience = new Experience[DTExperience.Rows.Count];
 
                             if (DTExperience != null && DTExperience.Rows.Count > 0)
@@ -432,7 +432,7 @@ namespace WebService
                 {
                     ObjDBAccess.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     ObjDBAccess.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspGetUser] @OpType = 'UpdateOnlineStatus', @OnlineStatus=" + OnlineStatus + ", @SignUpUserId = " + UserId + "" ?? "");
+                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspGetUser] @OpType = 'UpdateOnlineStatus', @OnlineStatus=" + OnlineStatus + ", @SignUpUserId = " + UserId + "");
                     
                     if (DTResults != null && DTResults.Rows.Count > 0)
                     {
@@ -711,7 +711,7 @@ namespace WebService
                     ObjDBAccess.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     ObjDBAccess.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserProof] @OpType = 'S',  @UserId=" + UserId + "" ?? "");
+                    DataTable DTResults = ObjDBAccess.FillTable("Exec [uspUserProof] @OpType = 'S',  @UserId=" + UserId + "");
 
                     if (DTResults != null && DTResults.Rows.Count > 0)
                     {

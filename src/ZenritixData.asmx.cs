@@ -354,7 +354,7 @@ namespace WebService
                     objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
                     string sPath = System.Convert.ToString(objDB.ExecuteScalar("Select EmailTemplate From tblEmailTemplate Where EmailTemplateType=2"));
-                    sPath = sPath.Replace("@@verifylink@@", "http://www.app.example/emailverify.aspx?UserId=" + HtmlSerializer.ObjectToHTML(System.Convert.ToString(UserId)));
+                    sPath = sPath.Replace("@@verifylink@@", "http://www.app.example/emailverify.aspx?UserId=" + HtmlSerializer.ObjectToHTML(UserId));
                     if (sPath != "")
                     {
                         DataTable dt = objDB.FillTable("Exec [uspEmailSchedule] @OpType = 'I', @EmailId='" + (EmailId ?? "").Replace("'", "''") + "', @EmailSubject ='Zenritix Email Verification', @EmailMessage='" + sPath.Replace("'", "''") + "', @EmailStatus=0");
