@@ -335,7 +335,7 @@ namespace WebService
                     IsRecordFound = true;
 
                     List<UpcomingMegaQuiz> UpcomingMegaQuiz = new List<UpcomingMegaQuiz>();
-                    List<UpcomingMegaQuiz> CompletedMegaQuiz = new List<UpcomingMegaQuiz>();
+                    List<CompletedMegaQuiz> CompletedMegaQuiz = new List<CompletedMegaQuiz>();
 
                     DataTable dt = objDBHelper.FillTable("Exec uspMegaQuizSearch @SearchBy='DATEPART( Year, DATEADD( Year, DATEPART( Year, GETDATE()) - DATEPART( Year, StartDate), StartDate))= DATEPART(Year, GETDATE()) and Category = " + Category + " and IsCompleted <> 1 and QuizType=" + QuizType + "'");
 
@@ -367,7 +367,7 @@ namespace WebService
                     {
                         for (int i = 0; i < dt1.Rows.Count; i++)
                         {
-                            CompletedMegaQuiz.Add(new UpcomingMegaQuiz()
+                            CompletedMegaQuiz.Add(new CompletedMegaQuiz()
                             {
                                 DataId = Convert.ToInt32(dt1.Rows[i]["MegaQuizId"]),
                                 MegaQuizId = Convert.ToInt32(dt1.Rows[i]["MegaQuizId"]),
