@@ -39,7 +39,7 @@ namespace WebService
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    string ProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
+                    string DefaultProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
                     
                     DataTable dt = objDBHelper.FillTable("Exec [uspUserPair] @OpType = 'GetRequestedUser', @UserId1=" + UserId + "");
 
@@ -81,7 +81,7 @@ namespace WebService
                                             OTP = Convert.ToString(dt2.Rows[0]["OTP"]),
                                             IsOTPVerified = Convert.ToInt32(dt2.Rows[0]["IsOTPVerified"]),
                                             IsEmailVerified = Convert.ToInt32(dt2.Rows[0]["IsEmailVerified"]),
-                                            ProfilePic = string.IsNullOrEmpty(Convert.ToString(dt2.Rows[0]["ProfilePic"])) ? ProfilePic : Convert.ToString(dt2.Rows[0]["ProfilePic"]),
+                                            ProfilePic = string.IsNullOrEmpty(Convert.ToString(dt2.Rows[0]["ProfilePic"])) ? DefaultProfilePic : Convert.ToString(dt2.Rows[0]["ProfilePic"]),
                                             Address = Convert.ToString(dt2.Rows[0]["Address"]),
                                             Country = Convert.ToString(dt2.Rows[0]["Country Name"]),
                                             State = Convert.ToString(dt2.Rows[0]["State Name"]),
@@ -185,7 +185,7 @@ namespace WebService
                     objDBHelper.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDBHelper.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
 
-                    string ProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
+                    string DefaultProfilePic = "http://quizapp.example/backend/webservice/DefaultPics/profilepic.png";
 
                     string SafeSearch = (Search ?? "").Replace("'", "''''");
                     DataTable dt = objDBHelper.FillTable("Exec [uspUserPairSearch] @OpType = 'SAll', @SearchBy= 'PairName like ''" + SafeSearch + "%'''");
@@ -228,7 +228,7 @@ namespace WebService
                                             OTP = Convert.ToString(dt2.Rows[0]["OTP"]),
                                             IsOTPVerified = Convert.ToInt32(dt2.Rows[0]["IsOTPVerified"]),
                                             IsEmailVerified = Convert.ToInt32(dt2.Rows[0]["IsEmailVerified"]),
-                                            ProfilePic = string.IsNullOrEmpty(Convert.ToString(dt2.Rows[0]["ProfilePic"])) ? ProfilePic : Convert.ToString(dt2.Rows[0]["ProfilePic"]),
+                                            ProfilePic = string.IsNullOrEmpty(Convert.ToString(dt2.Rows[0]["ProfilePic"])) ? DefaultProfilePic : Convert.ToString(dt2.Rows[0]["ProfilePic"]),
                                             Address = Convert.ToString(dt2.Rows[0]["Address"]),
                                             Country = Convert.ToString(dt2.Rows[0]["Country Name"]),
                                             State = Convert.ToString(dt2.Rows[0]["State Name"]),

@@ -353,11 +353,11 @@ namespace WebService
                     DBHelper objDB = new DBHelper();
                     objDB.ConnectionString = ConfigurationManager.AppSettings["Conn"].ToString();
                     objDB.ProviderName = ConfigurationManager.AppSettings["Provider"].ToString();
-                    string sPath = System.Convert.ToString(objDB.ExecuteScalar("Select EmailTemplate From tblEmailTemplate Where EmailTemplateType=2"));
-                    sPath = sPath.Replace("@@verifylink@@", "http://www.app.example/emailverify.aspx?UserId=" + HtmlSerializer.ObjectToHTML(UserId));
-                    if (sPath != "")
+                    string sEmailMessage = System.Convert.ToString(objDB.ExecuteScalar("Select EmailTemplate From tblEmailTemplate Where EmailTemplateType=2"));
+                    sEmailMessage = sEmailMessage.Replace("@@verifylink@@", "http://www.app.example/emailverify.aspx?UserId=" + HtmlSerializer.ObjectToHTML(UserId));
+                    if (sEmailMessage != "")
                     {
-                        DataTable dt = objDB.FillTable("Exec [uspEmailSchedule] @OpType = 'I', @EmailId='" + (EmailId ?? "").Replace("'", "''") + "', @EmailSubject ='Zenritix Email Verification', @EmailMessage='" + sPath.Replace("'", "''") + "', @EmailStatus=0");
+                        DataTable dt = objDB.FillTable("Exec [uspEmailSchedule] @OpType = 'I', @EmailId='" + (EmailId ?? "").Replace("'", "''") + "', @EmailSubject ='Zenritix Email Verification', @EmailMessage='" + sEmailMessage.Replace("'", "''") + "', @EmailStatus=0");
                         if (dt != null && dt.Rows.Count > 0)
                         {
                             blResult = true;
